@@ -5,10 +5,7 @@ using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using System;
 using UnityEngine.Purchasing;
-using Utility;
 using System.Text;
-using Galremex;
-using Stores;
 
 
 /// <summary>
@@ -104,7 +101,7 @@ public class GameController : Singleton<GameController> {
         {
             // Back on the title screen saves and quits; elsewhere it closes the currently open
             // normal UI.
-            if ( Singleton<UIManager>.Instance.CurrentOpenedNormalUI == UITAG.TitleUI)
+            if ( Singleton<UIManager>.Instance.CurrentOpenedNormalUI == UITAG.HomeScreen)
             {
 
                 //데이터 쓰기

@@ -396,7 +396,7 @@ public class TileGround : MonoBehaviour
 			else
 				//Grassland decline
 				if(this._TileGroundData._CurrentGroundType>=GroundType.EGT_Grassland_1 && this._TileGroundData._CurrentGroundType<=GroundType.EGT_Grassland_4
-				   && gt>=GroundType.EGT_Wasteland_1 && gt<=GroundType.EGT_Wasteland_4)
+				   && gt>=GroundType.EGT_HighGrassland_1 && gt<=GroundType.EGT_HighGrassland_4)
 			{
 				Singleton<TimeLineManager>.Instance.add(DateTime.Now,TimeLineEvent.GrasslandDecline); 
 			}
@@ -422,7 +422,7 @@ public class TileGround : MonoBehaviour
 			{ 
 				//Grass Land appear
 				if(gt>=GroundType.EGT_Grassland_1 && gt<=GroundType.EGT_Grassland_4 && (
-					this._TileGroundData._CurrentGroundType>=GroundType.EGT_Wasteland_1 && this._TileGroundData._CurrentGroundType<=GroundType.EGT_Wasteland_4
+					this._TileGroundData._CurrentGroundType>=GroundType.EGT_HighGrassland_1 && this._TileGroundData._CurrentGroundType<=GroundType.EGT_HighGrassland_4
 					|| this._TileGroundData._CurrentGroundType==GroundType.EGT_Rock))
 				{
 					Singleton<TimeLineManager>.Instance.add(DateTime.Now,TimeLineEvent.GrasslandGrow); 
@@ -479,7 +479,7 @@ public class TileGround : MonoBehaviour
         {
             Singleton<Player>.Instance._playerData.AchievementFlag[2] = true;
         }
-        else if (_TileGroundData._CurrentGroundType >= GroundType.EGT_Coastal_Forest_1 && _TileGroundData._CurrentGroundType <= GroundType.EGT_Coastal_Forest_4)
+        else if (_TileGroundData._CurrentGroundType >= GroundType.EGT_Rainforest_1 && _TileGroundData._CurrentGroundType <= GroundType.EGT_Rainforest_4)
         {
             Singleton<Player>.Instance._playerData.AchievementFlag[6] = true;
         }
@@ -495,7 +495,7 @@ public class TileGround : MonoBehaviour
         {
             Singleton<Player>.Instance._playerData.AchievementFlag[7] = true;
         }
-        else if (_TileGroundData._CurrentGroundType >= GroundType.EGT_Snow_Forest_1 && _TileGroundData._CurrentGroundType <= GroundType.EGT_Snow_Forest_4)
+        else if (_TileGroundData._CurrentGroundType >= GroundType.EGT_SmallForest_1 && _TileGroundData._CurrentGroundType <= GroundType.EGT_SmallForest_4)
         {
             Singleton<Player>.Instance._playerData.AchievementFlag[5] = true;
         }
@@ -1058,10 +1058,10 @@ public class TileGround : MonoBehaviour
                 {
                     continue;
                 }
-                if (!mtd.GroundCondition[(int)GroundType.EGT_Coastal_Forest_1]
-                    && !mtd.GroundCondition[(int)GroundType.EGT_Coastal_Forest_2]
-                    && !mtd.GroundCondition[(int)GroundType.EGT_Coastal_Forest_3]
-                    && !mtd.GroundCondition[(int)GroundType.EGT_Coastal_Forest_4])
+                if (!mtd.GroundCondition[(int)GroundType.EGT_Rainforest_1]
+                    && !mtd.GroundCondition[(int)GroundType.EGT_Rainforest_2]
+                    && !mtd.GroundCondition[(int)GroundType.EGT_Rainforest_3]
+                    && !mtd.GroundCondition[(int)GroundType.EGT_Rainforest_4])
                 {
                     continue;
                 }

@@ -214,7 +214,7 @@ public class UIRecoverSelect : BasicUIController
             // SkinCondition[1].
             if (monData._ViewIndex > 0 && monData._MonsterTableData.SkinCondition[monData._ViewIndex - 1] == 1)
             {
-                Singleton<Player>.Instance._playerData.AchievementCounter[(int)AchievementCounter.AchievementSkinCounter]++;
+                Singleton<Player>.Instance._playerData.AchievementCounter[(int)AchievementCounter.Stylist]++;
             }
             Singleton<Player>.Instance.achievementChecker(AchievementCounter.Stylist);
 
