@@ -543,6 +543,19 @@ public class EventViewManager : Singleton<EventViewManager>
         }
     }
 
+    /// <summary>
+    /// Tapping the hotel collects its diamonds, with the coin effect for what was paid out.
+    /// </summary>
+    public void OnClickHotel()
+    {
+        int value = Singleton<Player>.Instance._EventManager.GetHotelDiamond();
+        if (value > 0 && _HotelView != null)
+        {
+            Vector3 catchPos = Camera.main.WorldToViewportPoint(_HotelView.transform.position);
+            Singleton<UIManager>.Instance.PlayCoinEffect(new Vector3(catchPos.x * Camera.main.pixelWidth, catchPos.y * Camera.main.pixelHeight, 0.0f), value);
+        }
+    }
+
     private void CleanHotel()
     {
         if (_HotelView != null)

@@ -373,6 +373,7 @@ public class Player : Singleton<Player>
 			
 			if (ground) {
 				ground.changeGround ();
+				ground.ToxicConsume ();
 			}
 		}
 		

@@ -45,7 +45,15 @@ public partial class SimulationManager : Singleton<SimulationManager>
     // Update is called once per frame
     void Update()
     {
-
+        // While auto-simulating, the selected recipe's strategy spends the energy once per tick.
+        if (!isAutoSimulate)
+            return;
+        _GameUpdateTimer += Time.deltaTime;
+        if (_GameUpdateTimer >= SecondPerTick)
+        {
+            _GameUpdateTimer -= SecondPerTick;
+            GameUpdate(selectedStrategy);
+        }
     }
 
     void GameUpdate(SimulationManager.Strategy strategy)
