@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Base of every manager: Instance is looked up once among the live objects and kept while it lives.
+/// Base of every manager: Instance is looked up once among the live objects, inactive ones included,
+/// and kept while it lives.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -12,7 +13,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         get
         {
             if (_instance == null)
-                _instance = FindObjectOfType<T>();
+                _instance = FindObjectOfType<T>(true);
             return _instance;
         }
     }
