@@ -183,6 +183,7 @@ namespace UnityEngine
             EventSystem.current = null;
             Camera.cached = null;
             PlayerPrefs.cache = null;
+            Social.ResetServices();
             Resources.cache.Clear();
         }
 
