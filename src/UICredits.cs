@@ -1,0 +1,6 @@
+/// <summary>
+/// Credits screen opened from the settings; its buttons use the inherited OpenUI/CloseUI.
+/// </summary>
+public class UICredits : BasicUIController
+{
+}
