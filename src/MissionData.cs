@@ -34,3 +34,28 @@ public enum LittleSomethingType
     Robot,
     MAX,
 }
+
+/// <summary>
+/// Saved mission progress: the current mission and the ticks it has run. Each mission runs for
+/// MissionTicks ticks (one day) and then the next one starts, up to FinalLetter.
+/// </summary>
+[ProtoBuf.ProtoContract]
+public class MissionData
+{
+    public const int MissionTicks = 57600;
+
+    [ProtoBuf.ProtoMember(10)]
+    public MissionType currentMission = MissionType.None;
+    [ProtoBuf.ProtoMember(20)]
+    public int missionTicks;
+
+    public void UpdateMission()
+    {
+        missionTicks++;
+        if (missionTicks >= MissionTicks && currentMission < MissionType.FinalLetter)
+        {
+            currentMission++;
+            missionTicks = 0;
+        }
+    }
+}
