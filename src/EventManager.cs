@@ -11,23 +11,23 @@ public class EventManager {
     public List<EventData> _EventDataList = new List<EventData>();
     [ProtoMember(20)]
     private int _TourGroupCooldown = 0;
-    [ProtoMember(30)]
+    [ProtoMember(30, IsRequired = true)]
     private int _HotelCooldown = 115200;
-    [ProtoMember(40)]
+    [ProtoMember(40, IsRequired = true)]
     private int _ApeCooldown = 115200;
     [ProtoMember(50)]
     private int _GoodShipCooldown;
-    [ProtoMember(51)]
+    [ProtoMember(51, IsRequired = true)]
     private int _GoodShipCapital = 10;
     [ProtoMember(52)]
     private DateTime _SuperGoodShipLastTime;
-    [ProtoMember(60)]
+    [ProtoMember(60, IsRequired = true)]
     private int _MonsterHunterCooldown = 215200;
-    [ProtoMember(70)]
+    [ProtoMember(70, IsRequired = true)]
     private int _NatureReserveCooldown = 215200;
-    [ProtoMember(80)]
+    [ProtoMember(80, IsRequired = true)]
     private int _LakeExperimentCooldown = 215200;
-    [ProtoMember(90)]
+    [ProtoMember(90, IsRequired = true)]
     private int _EventInterval = 57600;
 
     public bool isEventEnable = true;
