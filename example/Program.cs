@@ -1,0 +1,203 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The console (DESIGN.md 2.3): builds the scene, then runs one typed command a line until quit,
+/// the end of the input or the game quitting. Debug.Log lines print as they come.
+/// </summary>
+public static class Program
+{
+    const float FrameSeconds = 1f / 30f;
+    const string Help = "commands: run SECONDS | tap NAME [X Y] | call NAME COMPONENT.METHOD [ARGS] | key escape | pause | resume | show | inspect NAME | quit";
+
+    static bool quit;
+
+    public static void Main(string[] args)
+    {
+        string save = "save";
+        for (int i = 0; i + 1 < args.Length; i++)
+        {
+            if (args[i] == "--data")
+                save = args[++i];
+        }
+        Host.DataPath = Path.GetFullPath(save);
+        SceneBuilder.Build();
+
+        string line;
+        while (!quit && !Host.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            if (Console.IsInputRedirected)
+                Console.WriteLine("> " + line);
+            try
+            {
+                Execute(line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message);
+            }
+        }
+    }
+
+    static void Execute(string[] w)
+    {
+        if (w.Length == 0)
+            return;
+        switch (w[0] + "/" + w.Length)
+        {
+            case "run/2":
+                int frames = (int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) / FrameSeconds);
+                for (int i = 0; i < frames && !Host.QuitRequested; i++)
+                    Host.Frame(FrameSeconds);
+                break;
+            case "tap/2":
+            case "tap/4":
+                Tap(Find(w[1], false), w);
+                break;
+            case "key/2":
+                Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+                break;
+            case "pause/1":
+                Host.Pause(true);
+                break;
+            case "resume/1":
+                Host.Pause(false);
+                break;
+            case "show/1":
+                Show();
+                break;
+            case "inspect/2":
+                foreach (Component c in Find(w[1], true).GetComponents<Component>())
+                    Dump(c.GetType().Name, c, BindingFlags.Public | BindingFlags.Instance, true);
+                break;
+            case "quit/1":
+                quit = true;
+                break;
+            default:
+                if (w[0] == "call" && w.Length >= 3)
+                    Call(Find(w[1], true), w);
+                else
+                    Console.WriteLine(Help);
+                break;
+        }
+    }
+
+    // A live object by name, active ones first: the exact name (or a copy of that prefab), else the
+    // first whose name goes on with "_" (Monster_15 finds Monster_15_12006).
+    static GameObject Find(string name, bool includeInactive)
+    {
+        GameObject best = null;
+        int bestRank = 4;
+        foreach (GameObject go in Host.AllObjects)
+        {
+            int rank = go.name == name || go.name == name + "(Clone)" ? 0 : go.name.StartsWith(name + "_") ? 2 : 4;
+            rank += go.activeInHierarchy ? 0 : includeInactive ? 1 : 4;
+            if (rank < bestRank)
+            {
+                best = go;
+                bestRank = rank;
+            }
+        }
+        if (best == null)
+            throw new ArgumentException("no " + (includeInactive ? "" : "active ") + "object named " + name);
+        return best;
+    }
+
+    // The tap goes to the object the touch would hit: the nearest one up its parents with a collider
+    // (a tile's tap reaches the WorldMap).
+    static void Tap(GameObject go, string[] w)
+    {
+        Vector3 at = w.Length == 4 ? new Vector3(float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture), 0) : go.transform.position;
+        GameObject target = go;
+        while (target.GetComponent<Collider2D>() == null && target.transform.parent != null)
+            target = target.transform.parent.gameObject;
+        Host.Tap(target.GetComponent<Collider2D>() != null ? target : go, at);
+    }
+
+    // What a button wired to COMPONENT.METHOD does, with the arguments converted to its parameters.
+    static void Call(GameObject go, string[] w)
+    {
+        int dot = w[2].LastIndexOf('.');
+        string typeName = w[2].Substring(0, Math.Max(dot, 0));
+        string methodName = w[2].Substring(dot + 1);
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            for (Type t = c.GetType(); t != null; t = t.BaseType)
+            {
+                if (t.Name != typeName)
+                    continue;
+                foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+                {
+                    ParameterInfo[] ps = m.GetParameters();
+                    if (m.Name != methodName || ps.Length != w.Length - 3)
+                        continue;
+                    object[] args = new object[ps.Length];
+                    for (int i = 0; i < ps.Length; i++)
+                    {
+                        Type pt = ps[i].ParameterType;
+                        args[i] = pt.IsEnum ? Enum.Parse(pt, w[i + 3], true) : Convert.ChangeType(w[i + 3], pt, CultureInfo.InvariantCulture);
+                    }
+                    object result = m.Invoke(c, args);
+                    if (m.ReturnType != typeof(void))
+                        Console.WriteLine(Describe(result));
+                    return;
+                }
+                throw new ArgumentException(typeName + " has no method " + methodName + " with " + (w.Length - 3) + " arguments");
+            }
+        }
+        throw new ArgumentException(go.name + " has no component " + typeName);
+    }
+
+    // The state, the open screens, and every active Text that shows something.
+    static void Show()
+    {
+        GameController game = Singleton<GameController>.Instance;
+        PlayerData data = Singleton<Player>.Instance._playerData;
+        Console.WriteLine("state " + game.CurrentGameState + ", control " + game.CurrentControlState + ", energy " + data.Energy + ", diamonds " + data.GameCoin);
+        foreach (GameObject go in Host.AllObjects)
+        {
+            if (!go.activeInHierarchy)
+                continue;
+            foreach (BasicUIController ui in go.GetComponents<BasicUIController>())
+                Console.WriteLine("screen " + ui._UITAG + " (" + ui.GetType().Name + ")");
+            foreach (Text text in go.GetComponents<Text>())
+            {
+                if (!string.IsNullOrEmpty(text.text))
+                    Console.WriteLine("text " + (go.transform.parent != null ? go.transform.parent.name + "/" : "") + go.name + ": " + text.text.Replace("\n", " / "));
+            }
+        }
+    }
+
+    // Public fields (and, one level down, those of plain game objects) one per line.
+    static void Dump(string prefix, object owner, BindingFlags flags, bool expand)
+    {
+        foreach (FieldInfo f in owner.GetType().GetFields(flags))
+        {
+            object value = f.GetValue(owner);
+            Console.WriteLine(prefix + "." + f.Name + " = " + Describe(value));
+            if (expand && value != null && !(value is UnityEngine.Object) && !(value is IEnumerable) && value.GetType().IsClass && value.GetType().Assembly == typeof(Player).Assembly)
+                Dump(prefix + "." + f.Name, value, flags, false);
+        }
+    }
+
+    static string Describe(object value)
+    {
+        if (value is UnityEngine.Object o)
+            return o == null ? "null (destroyed)" : o.name + " (" + o.GetType().Name + ")";
+        if (value is string s)
+            return "\"" + s.Replace("\n", " / ") + "\"";
+        if (value is ICollection list)
+        {
+            string items = "";
+            foreach (object item in list)
+                items += (items.Length > 0 ? ", " : "") + Describe(item);
+            return "[" + list.Count + "] " + (items.Length > 200 ? items.Substring(0, 200) + "..." : items);
+        }
+        return value == null ? "null" : Convert.ToString(value, CultureInfo.InvariantCulture);
+    }
+}
