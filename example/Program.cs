@@ -44,7 +44,7 @@ public static class Program
         }
     }
 
-    static void Execute(string[] w)
+    public static void Execute(string[] w)
     {
         if (w.Length == 0)
             return;
@@ -89,7 +89,7 @@ public static class Program
 
     // A live object by name, active ones first: the exact name (or a copy of that prefab), else the
     // first whose name goes on with "_" (Monster_15 finds Monster_15_12006).
-    static GameObject Find(string name, bool includeInactive)
+    public static GameObject Find(string name, bool includeInactive)
     {
         GameObject best = null;
         int bestRank = 4;
