@@ -9,7 +9,8 @@ public class GlobalDefine : Singleton<GlobalDefine>
 {
     // Energy
     public int MaxEnergy = 99999;
-    public int EnergyInitNewPlayer = 300;
+    // Below the cheapest first rain (64 on a dry tile), so the tutorial's windmill step has a goal.
+    public int EnergyInitNewPlayer = 50;
     public int EnergyConsumeRainingPerWater = 1;
     public int EnergyConsumeSunPerWater = 2;
     public int[] EnergyGainPerTick = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };

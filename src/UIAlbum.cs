@@ -34,6 +34,7 @@ public class UIAlbum : BasicUIController
         {
             int index = int.Parse(file);
             AlbumItem item = Instantiate(albumItemPrefab, itemRoot).GetComponent<AlbumItem>();
+            item.name = "AlbumItem_" + index;
             item.init(Resources.Load<Sprite>(path + index + ".png"), index == data.coverIndex, index, monsterId);
             item.setSelect(false);
             _items.Add(item);
