@@ -49,10 +49,11 @@ public static class Scene
         Assert.Equal(GameState.EGS_Newbie, Game.CurrentGameState);
     }
 
-    // A new game past the tutorial, as its last step leaves it.
+    // A new game past the tutorial, as its last step leaves it, with 300 energy to spend.
     public static void Gameplay()
     {
         NewGame();
+        Data.Energy = 300;
         Game.CurrentGameState = GameState.EGS_Gameplay;
         Run(0.5f);
     }
