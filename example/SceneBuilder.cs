@@ -248,7 +248,8 @@ public static class SceneBuilder
         ui.RainAnimation = Vanish(Prefab("RainAnimation"), 2f);
         ui.SunAnimation = Vanish(Prefab("SunAnimation"), 2f);
 
-        Screen<BasicUIController>(root, UITAG.HomeScreen, UIDisplayType.Normal).gameObject.SetActive(true);
+        GameObject home = Screen<BasicUIController>(root, UITAG.HomeScreen, UIDisplayType.Normal).gameObject;
+        home.SetActive(true);
         Screen<UIFunctionButton>(root, UITAG.FunctionButton, UIDisplayType.Unique).gameObject.SetActive(true);
         UIGroundInfoPanel panel = Screen<UIGroundInfoPanel>(root, UITAG.GroundInfo, UIDisplayType.PopUp);
         TextPopUp popUp = Screen<TextPopUp>(root, UITAG.TextPopUp, UIDisplayType.PopUp);
@@ -307,6 +308,9 @@ public static class SceneBuilder
         UIXmasMission xmas = Screen<UIXmasMission>(root, UITAG.Xmas, UIDisplayType.Normal);
         xmas.GiftEffectPrefab = Prefab("GiftIcon");
         xmas.GiftEffectPrefab.AddComponent<GainEffectIcon>();
+        // The event's button on the home screen (top right, in screen pixels): gifts fly to it.
+        xmas.GiftLocation = Btn(home, "XmasButton").gameObject;
+        xmas.GiftLocation.transform.localPosition = new Vector3(1250, 680, 0);
         return panel;
     }
 

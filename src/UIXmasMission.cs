@@ -50,8 +50,11 @@ public class UIXmasMission : BasicUIController
         return int.Parse(parts[0]) * 100 + int.Parse(parts[1]);
     }
 
+    // Outside the date window the panel stays shut, so none of its buttons can be reached.
     public override bool OpenUI()
     {
+        if (!IsXmasAvailable())
+            return false;
         base.OpenUI();
         message = string.Empty;
         Refresh();
