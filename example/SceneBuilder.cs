@@ -263,8 +263,22 @@ public static class SceneBuilder
         store.productPageview = Add<UIPageView>(store.gameObject, "ProductPages");
         for (int i = 1; i <= 6; i++)
             StoreCell(store.Diamondpageview.gameObject, "Diamond" + i);
+        Text[][] cells = new Text[12][];
         for (int i = 1; i <= 11; i++)
-            StoreCell(store.productPageview.gameObject, "Product" + i);
+            cells[i] = StoreCell(store.productPageview.gameObject, "Product" + i);
+        // The windmill and item cells show their state in their own texts; a land contract's total
+        // sits in an item of its cell, shown only while the price is above 0.
+        store.WindmillText = cells[4][1];
+        store.WindmillContentText = cells[4][3];
+        store.WindmillIcon = Add<Image>(cells[4][0].transform.parent.gameObject, "Icon");
+        store.MeteorText = cells[5][1];
+        store.CleanerText = cells[6][1];
+        store.DNAStoreText = cells[7][1];
+        store.PosionText = cells[9][1];
+        store.HotelContractPriceItemObject = Obj("HotelTotal", cells[10][0].transform.parent.gameObject);
+        store.HotelContractPriceText = Add<Text>(store.HotelContractPriceItemObject, "Price");
+        store.ReserveContractPriceItemObject = Obj("ReserveTotal", cells[11][0].transform.parent.gameObject);
+        store.ReserveContractPriceText = Add<Text>(store.ReserveContractPriceItemObject, "Price");
         store.DiamondButton = Btn(store.gameObject, "DiamondButton");
         store.ProductButton = Btn(store.gameObject, "ProductButton");
 
@@ -382,12 +396,13 @@ public static class SceneBuilder
         return button;
     }
 
-    static void StoreCell(GameObject parent, string name)
+    static Text[] StoreCell(GameObject parent, string name)
     {
         GameObject cell = Obj(name, parent);
         cell.AddComponent<Animator>();
         foreach (string text in new[] { "Price", "Buy", "Name", "Content" })
             Add<Text>(cell, text);
+        return cell.GetComponentsInChildren<Text>(true);
     }
 
     // A line of the timeline: an Image that fills while its TimeLineItem plays.
