@@ -7,8 +7,8 @@ using UnityEngine.Purchasing;
 /// </summary>
 public class PaymentManager : IStoreListener
 {
-    public static readonly string[] ProductIDs = { "diamond_60", "diamond_180", "diamond_400", "diamond_850", "diamond_1800", "diamond_4000" };
-    public static readonly int[] Diamonds = { 60, 180, 400, 850, 1800, 4000 };
+    public static readonly string[] ProductIDs = { "diamond_10", "diamond_30", "diamond_60", "diamond_130", "diamond_280", "diamond_600" };
+    public static readonly int[] Diamonds = { 10, 30, 60, 130, 280, 600 };
 
     private IStoreController _controller;
 
