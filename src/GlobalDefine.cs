@@ -8,7 +8,7 @@ using UnityEngine;
 public class GlobalDefine : Singleton<GlobalDefine>
 {
     // Energy
-    public int MaxEnergy = 99999;
+    public int MaxEnergy = 999999;
     public int EnergyInitNewPlayer = 300;
     public int EnergyConsumeRainingPerWater = 1;
     public int EnergyConsumeSunPerWater = 2;
