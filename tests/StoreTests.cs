@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
+using static ControlState;
 
 public class StoreTests
 {
@@ -10,6 +11,7 @@ public class StoreTests
     static TextPopUp PopUp => Scene.Ui<TextPopUp>(UITAG.TextPopUp);
     static UIRecoverSelect Recovery => Scene.Ui<UIRecoverSelect>(UITAG.Recovery);
     static PlayerData Data => Scene.Data;
+    static System.Collections.Generic.List<TileGround> Tiles => Scene.Player.GetAllTileGround();
     static ControlState Mode => Scene.Game.CurrentControlState;
 
     static string Loc(int id) => Singleton<TableManager>.Instance._LocalizationTextTable[id].textDic[SystemLanguage.English];
@@ -47,6 +49,18 @@ public class StoreTests
         Singleton<MonsterViewManager>.Instance.SetMonsterViewDirty();
         Scene.Run(0.1f);
         return Singleton<MonsterViewManager>.Instance.GetMonsterViewByMonsterData(data);
+    }
+
+    // A new game with a creature; an item bought and confirmed; the creature tapped in its mode.
+    static MonsterView TapCreatureWith(string method, int diamonds, ControlState mode)
+    {
+        Scene.Gameplay();
+        MonsterView creature = Creature(2, 9, 5);
+        BuyAndConfirm(method, diamonds);
+        Assert.Equal(mode, Mode);
+        Scene.Do("tap " + creature.name);
+        Assert.Equal(ECS_None, Mode);
+        return creature;
     }
 
     // The popup that refuses (too few diamonds unless told otherwise), closed.
@@ -117,7 +131,7 @@ public class StoreTests
         MonsterView creature = Creature(1, 15, 4);
 
         BuyAndConfirm("BuyMeteor", 30);
-        Assert.Equal(ControlState.ECS_ControlMeteor, Mode);
+        Assert.Equal(ECS_ControlMeteor, Mode);
         Assert.True(Exists("GridCell(Clone)"));
         Scene.Tile(15, 3)._TileGroundData._Water = 500;
         Scene.Do("tap Tile_15_3");
@@ -131,7 +145,7 @@ public class StoreTests
         Assert.Null(Scene.Player._EventManager.GetEventData(IslandEventType.Hotel));
         Assert.False(Exists("Hotel(Clone)"));
         Assert.False(Scene.Tile(15, 3).HasEffect(TileGroundEffectType.Fire));
-        Assert.Equal(ControlState.ECS_None, Mode);
+        Assert.Equal(ECS_None, Mode);
         Scene.NoErrors();
     }
 
@@ -143,27 +157,21 @@ public class StoreTests
             tile._TileGroundData._Toxic = 5;
 
         BuyAndConfirm("BuyCleaner", 30);
-        Assert.Equal(ControlState.ECS_ControlCleaner, Mode);
+        Assert.Equal(ECS_ControlCleaner, Mode);
         Scene.Do("tap Tile_9_5");
         Assert.Equal(0, Toxic(9, 5) + Toxic(9, 6) + Toxic(10, 5));
         Assert.Equal(5, Toxic(9, 7));
         Assert.Equal(0, Data.CleanerInvetory);
-        Assert.Equal(ControlState.ECS_None, Mode);
+        Assert.Equal(ECS_None, Mode);
         Scene.NoErrors();
     }
 
     [Fact]
     public void DnaStoreKeepsTheTappedSpecies()
     {
-        Scene.Gameplay();
-        MonsterView creature = Creature(2, 9, 5);
-        BuyAndConfirm("OnClickBuyStoreDNA", 20);
-        Assert.Equal(ControlState.ECS_ControlStoreDNA, Mode);
-
-        Scene.Do("tap " + creature.name);
+        TapCreatureWith("OnClickBuyStoreDNA", 20, ECS_ControlStoreDNA);
         Assert.Equal(1, Data.DNAStorage[2]);
         Assert.Equal(0, Data.DNAStoreInvetory);
-        Assert.Equal(ControlState.ECS_None, Mode);
         Assert.True(Exists("DNAStore(Clone)"));
         Scene.NoErrors();
     }
@@ -171,13 +179,7 @@ public class StoreTests
     [Fact]
     public void PoisonKillsTheTappedCreatureAfterTheEffectAndPollutesItsTile()
     {
-        Scene.Gameplay();
-        MonsterView creature = Creature(1, 9, 5);
-        BuyAndConfirm("OnClickBuyPoison", 30);
-        Assert.Equal(ControlState.ECS_Poison, Mode);
-
-        Scene.Do("tap " + creature.name);
-        Assert.Equal(ControlState.ECS_None, Mode);
+        MonsterView creature = TapCreatureWith("OnClickBuyPoison", 30, ECS_Poison);
         Assert.False(creature._monsterData.isDead());
         Scene.Run(1.6f);
         Assert.True(creature._monsterData.isDead());
@@ -205,7 +207,7 @@ public class StoreTests
         Yes();
         Assert.Equal(0, Data.GameCoin);
         Assert.Equal(0, Data.DNAStorage[1]);
-        Assert.Single(Scene.Player.GetAllTileGround(), t => t.HasMonster(1));
+        Assert.Single(Tiles, t => t.HasMonster(1));
         Scene.Run(0.5f);
         Assert.False(Recovery.isOpened());
         Assert.True(Exists("DNARecover(Clone)"));
@@ -271,14 +273,14 @@ public class StoreTests
         Assert.Equal(Loc(2097), PopUp.content.text);
         Assert.Equal(0, Data.GameCoin);
         Assert.True(hotel._Expired);
-        Assert.DoesNotContain(Scene.Player.GetAllTileGround(), t => t.HasEffect(TileGroundEffectType.Hotel));
+        Assert.DoesNotContain(Tiles, t => t.HasEffect(TileGroundEffectType.Hotel));
         Yes();
 
         Open(140);
         Assert.False(Store.HotelContractPriceItemObject.activeSelf);
         Press("BuyReserveLandContract");
         Assert.Equal(0, Data.GameCoin);
-        Assert.DoesNotContain(Scene.Player.GetAllTileGround(), t => t.HasEffect(TileGroundEffectType.Reserve));
+        Assert.DoesNotContain(Tiles, t => t.HasEffect(TileGroundEffectType.Reserve));
         Scene.NoErrors();
     }
 
@@ -288,13 +290,13 @@ public class StoreTests
         Scene.Gameplay();
         Scene.Run(1.5f);
         Creature(1, 9, 5);
-        foreach (TileGround tile in Scene.Player.GetAllTileGround())
+        foreach (TileGround tile in Tiles)
             tile._TileGroundData._Food = 0;
         Data.DNAStorage[1] = 2;
         Data.DNAStorage[49] = 1;
 
         // Food only where the species already lives, on a ground it cannot use, above its heights.
-        TileGroundData forest = Scene.Tile(9, 4)._TileGroundData, high = Scene.Player.GetAllTileGround().First(t => t._Height >= 10)._TileGroundData;
+        TileGroundData forest = Scene.Tile(9, 4)._TileGroundData, high = Tiles.First(t => t._Height >= 10)._TileGroundData;
         Scene.Tile(9, 5)._TileGroundData._Food = forest._Food = high._Food = 5;
         forest._CurrentGroundType = GroundType.EGT_Forest_1;
         high._CurrentGroundType = GroundType.EGT_Desert_1;
