@@ -8,7 +8,7 @@ using UnityEngine;
 public class GlobalDefine : Singleton<GlobalDefine>
 {
     // Energy
-    public int MaxEnergy = 99999;
+    public int MaxEnergy = 999999;
     // Below the cheapest first rain (64 on a dry tile), so the tutorial's windmill step has a goal.
     public int EnergyInitNewPlayer = 50;
     public int EnergyConsumeRainingPerWater = 1;
