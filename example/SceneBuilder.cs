@@ -101,6 +101,8 @@ public static class SceneBuilder
                     TileGroundView view = Add<TileGroundView>(tile, ((GroundType)type).ToString());
                     view.E_ViewType = (GroundType)type;
                     view.gameObject.AddComponent<SpriteRenderer>();
+                    for (int k = 1; k <= 3; k++)
+                        Add<SpriteRenderer>(view.gameObject, "Plant" + k);
                 }
             }
             if (river > 0)
@@ -152,6 +154,7 @@ public static class SceneBuilder
         CloudManager cloud = Manager<CloudManager>();
         GameObject cloudObject = Tappable("Cloud", cloud.gameObject, center.x, center.y, cloud.OnClickCloud);
         cloud.CloudObject = cloudObject.AddComponent<Animator>();
+        cloud.CloudObject.AddState("Hello", 1f, new OnCloudHelloEnd());
         foreach (string part in new[] { "Eve", "Mouth", "Flush" })
             Add<SpriteRenderer>(cloudObject, part);
         cloud.smoke1 = Vanish(Prefab("Smoke1"), 1.5f);
@@ -435,6 +438,17 @@ public static class SceneBuilder
         {
             if (lines[i].Trim().Length > 0)
                 yield return lines[i].Split(',');
+        }
+    }
+
+    /// <summary>
+    /// Scene side of the cloud's Hello animation: when it ends the cloud takes taps and talks again.
+    /// </summary>
+    public class OnCloudHelloEnd : StateMachineBehaviour
+    {
+        public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            Singleton<CloudManager>.Instance.isEmotion = false;
         }
     }
 

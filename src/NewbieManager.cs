@@ -80,6 +80,13 @@ public class NewbieManager : MonoBehaviour
         Player player = Singleton<Player>.Instance;
         switch (CurrentNewbieStep)
         {
+            case NewbieStepType.Step1_WaitClickCloud:
+                // A new island has no ground before its first tick: give it its first ground update.
+                foreach (TileGround tile in player.GetAllTileGround())
+                    tile.changeGround();
+                foreach (TileGround tile in player.GetAllTileGround())
+                    tile.FoodUpdate();
+                break;
             case NewbieStepType.Step2_GainEnergy:
                 windmill mill = FindObjectOfType<windmill>();
                 if (mill != null)
