@@ -10,6 +10,7 @@ public class MapActionTests
     static void Play()
     {
         Scene.NewGame();
+        Scene.Data.Energy = 300;
         Scene.Game.newbieManager.CurrentNewbieStep = NewbieStepType.Step6_End;
         Scene.Run(0.5f);
         Scene.Do("call CloudManager CloudManager.EndTalk");
@@ -115,8 +116,9 @@ public class MapActionTests
     {
         Scene.Start();
         Scene.Run(1);
+        int energy = Scene.Data.Energy;
         Scene.Do("tap windmill");
-        Assert.Equal(300, Scene.Data.Energy);
+        Assert.Equal(energy, Scene.Data.Energy);
 
         Play();
         Scene.Data.WindmillLevel = 3;

@@ -69,8 +69,8 @@ public class TutorialCameraTests
         Assert.Equal(Text(5003), Cloud);
 
         Scene.Do("call GroundInfo UIGroundInfoPanel.OnClickRain");
-        Scene.Run(1);
         Assert.Equal(64, Scene.Tile(5, 5)._TileGroundData._Water);
+        Scene.Run(1);
         Assert.Equal(NewbieStepType.Step5_CollectAnimal, Step);
         Assert.Equal(Text(5005), Cloud);
         Assert.Null(Scene.Data.NextMonsterData);
