@@ -23,7 +23,7 @@ public class NewbieManager : MonoBehaviour
 
     public void OnClickCloud()
     {
-        if (CurrentNewbieStep == NewbieStepType.Step1_WaitClickCloud)
+        if (CurrentNewbieStep == NewbieStepType.Step1_WaitClickCloud && Singleton<GameController>.Instance.CurrentGameState == GameState.EGS_Newbie)
             NextStep();
     }
 
