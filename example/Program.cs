@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -119,13 +120,14 @@ public static class Program
         Host.Tap(target.GetComponent<Collider2D>() != null ? target : go, at);
     }
 
-    // What a button wired to COMPONENT.METHOD does, with the arguments converted to its parameters.
+    // What a button wired to COMPONENT.METHOD does (or to GameObject.SetActive, which shows a
+    // hidden object), with the arguments converted to its parameters.
     static void Call(GameObject go, string[] w)
     {
         int dot = w[2].LastIndexOf('.');
         string typeName = w[2].Substring(0, Math.Max(dot, 0));
         string methodName = w[2].Substring(dot + 1);
-        foreach (Component c in go.GetComponents<Component>())
+        foreach (object c in go.GetComponents<Component>().Append<object>(go))
         {
             for (Type t = c.GetType(); t != null; t = t.BaseType)
             {
