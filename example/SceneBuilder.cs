@@ -192,7 +192,7 @@ public static class SceneBuilder
         foreach (string model in new[] { "AllRandom", "NearbyToTop", "AroundToTop", "NearbyToUpgrade" })
             simulation.simprop.recipe.Add(new RecipeItem
             {
-                rid = simulation.simprop.recipe.Count + 1, model_type = model, memo = model,
+                rid = simulation.simprop.recipe.Count + 1, model_type = model, memo = model, energy_cost_water = 100,
                 water_inc_const_river = define.WaterConsumeSubtractionRiverEffect, water_inc_rate_river = define.WaterConsumeMultiplierRiverEffect,
                 water_dec_const_desert = define.WaterConsumeAddendDesertEffect, water_dec_rate_desert = define.WaterConsumeMultiplierDesertEffect
             });

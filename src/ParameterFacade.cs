@@ -16,9 +16,17 @@ public class ParameterFacade : Singleton<ParameterFacade>
         Singleton<Player>.Instance._playerData.GameUpdateTimer += ticks * SecondPerTick;
     }
 
+    /// <summary>
+    /// The tile's own rain (its cost and refusals). A refused rain still uses up the selected
+    /// recipe's energy_cost_water, so the strategies' loops (while the energy is above it) end.
+    /// </summary>
     public ERROR_CODE RainByCoordinate(int x, int y)
     {
-        return Singleton<Player>.Instance.RainByCoordinate(x, y);
+        ERROR_CODE result = Singleton<Player>.Instance.RainByCoordinate(x, y);
+        SimulationProperty prop = Singleton<SimulationManager>.Instance.simprop;
+        if (result != ERROR_CODE.SUCCESS)
+            Singleton<Player>.Instance.gainEnergy(-prop.recipe[prop.selected_recipe].energy_cost_water);
+        return result;
     }
 
     /// <summary>
