@@ -67,7 +67,11 @@ public static class SceneBuilder
         AudioManager audio = Manager<AudioManager>();
         audio.BackgroundSources = new List<AudioSource>();
         for (int i = 1; i <= 8; i++)
+        {
+            // Layer 1 sounds at first; the others are silent until chosen (AudioManager fades them).
             audio.BackgroundSources.Add(Add<AudioSource>(audio.gameObject, "Background" + i));
+            audio.BackgroundSources[i - 1].volume = i == 1 ? audio.MaxVolume : 0f;
+        }
 
         // The island: one child per map row, its views one per ground type its height can show.
         GameObject worldMap = Obj("WorldMap", null);
