@@ -300,6 +300,7 @@ public static class SceneBuilder
         language.langItem = Prefab("LanguageItem");
         language.langItem.AddComponent<Button>();
         language.langItem.AddComponent<LanguageItem>();
+        language.langItem.AddComponent<LanguageRowName>();
         Screen<EndingLayout>(root, UITAG.Ending, UIDisplayType.Normal);
         Screen<UICredits>(root, UITAG.Credits, UIDisplayType.PopUp);
         UIRecoverSelect recover = Screen<UIRecoverSelect>(root, UITAG.Recovery, UIDisplayType.Normal);
@@ -439,6 +440,22 @@ public static class SceneBuilder
         {
             if (lines[i].Trim().Length > 0)
                 yield return lines[i].Split(',');
+        }
+    }
+
+    /// <summary>
+    /// Names a language row after its language once placed (LanguageItem_Japanese): the rows are
+    /// copies of one prefab, laid out in LanguageSelect.langType's order.
+    /// </summary>
+    public class LanguageRowName : MonoBehaviour
+    {
+        void Start()
+        {
+            for (int i = 0; i < transform.parent.childCount; i++)
+            {
+                if (transform.parent.GetChild(i) == transform)
+                    name = "LanguageItem_" + Enum.GetName(typeof(LanguageSelect.langType), i);
+            }
         }
     }
 

@@ -73,5 +73,11 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : LayoutGroup
     {
+        // Lays its children out each frame in one column of 100-unit cells (their places are read).
+        void Update()
+        {
+            for (int i = 0; i < transform.childCount; i++)
+                transform.GetChild(i).localPosition = new Vector3(0f, -100f * i, 0f);
+        }
     }
 }
