@@ -67,7 +67,11 @@ public static class SceneBuilder
         AudioManager audio = Manager<AudioManager>();
         audio.BackgroundSources = new List<AudioSource>();
         for (int i = 1; i <= 8; i++)
+        {
+            // Layer 1 sounds at first; the others are silent until chosen (AudioManager fades them).
             audio.BackgroundSources.Add(Add<AudioSource>(audio.gameObject, "Background" + i));
+            audio.BackgroundSources[i - 1].volume = i == 1 ? audio.MaxVolume : 0f;
+        }
 
         // The island: one child per map row, its views one per ground type its height can show.
         GameObject worldMap = Obj("WorldMap", null);
@@ -195,7 +199,7 @@ public static class SceneBuilder
         foreach (string model in new[] { "AllRandom", "NearbyToTop", "AroundToTop", "NearbyToUpgrade" })
             simulation.simprop.recipe.Add(new RecipeItem
             {
-                rid = simulation.simprop.recipe.Count + 1, model_type = model, memo = model,
+                rid = simulation.simprop.recipe.Count + 1, model_type = model, memo = model, energy_cost_water = 100,
                 water_inc_const_river = define.WaterConsumeSubtractionRiverEffect, water_inc_rate_river = define.WaterConsumeMultiplierRiverEffect,
                 water_dec_const_desert = define.WaterConsumeAddendDesertEffect, water_dec_rate_desert = define.WaterConsumeMultiplierDesertEffect
             });
@@ -314,6 +318,7 @@ public static class SceneBuilder
         language.langItem = Prefab("LanguageItem");
         language.langItem.AddComponent<Button>();
         language.langItem.AddComponent<LanguageItem>();
+        language.langItem.AddComponent<LanguageRowName>();
         Screen<EndingLayout>(root, UITAG.Ending, UIDisplayType.Normal);
         Screen<UICredits>(root, UITAG.Credits, UIDisplayType.PopUp);
         UIRecoverSelect recover = Screen<UIRecoverSelect>(root, UITAG.Recovery, UIDisplayType.Normal);
@@ -468,6 +473,22 @@ public static class SceneBuilder
         public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
             Singleton<CloudManager>.Instance.isEmotion = false;
+        }
+    }
+
+    /// <summary>
+    /// Names a language row after its language once placed (LanguageItem_Japanese): the rows are
+    /// copies of one prefab, laid out in LanguageSelect.langType's order.
+    /// </summary>
+    public class LanguageRowName : MonoBehaviour
+    {
+        void Start()
+        {
+            for (int i = 0; i < transform.parent.childCount; i++)
+            {
+                if (transform.parent.GetChild(i) == transform)
+                    name = "LanguageItem_" + Enum.GetName(typeof(LanguageSelect.langType), i);
+            }
         }
     }
 
