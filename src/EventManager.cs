@@ -37,7 +37,7 @@ public class EventManager {
     /// _Expired here are dropped on a later call, so an event can act on the tick it expires.
     /// </summary>
     public void UpdateEvent() {
-        for (int i = 0; i < _EventDataList.Count; i++) {
+        for (int i = _EventDataList.Count - 1; i >= 0; i--) {
             if (_EventDataList[i]._Expired ) { 
                 _EventDataList.RemoveAt(i);
                 // Tells the view side that the event list changed so the event icons are rebuilt.

@@ -119,7 +119,7 @@ namespace UnityEngine
             Input.keys.Clear();
         }
 
-        // One touch at worldPoint's screen position: OnMouseDown then OnMouseUp on the target's components.
+        // One touch at worldPoint's screen position: OnMouseDown then OnMouseUp on the target's components, then OnPointerClick on its UI handlers.
         public static void Tap(GameObject target, Vector3 worldPoint)
         {
             if (!Hittable(target)) return;
@@ -128,6 +128,8 @@ namespace UnityEngine
             Send(target, "OnMouseDown");
             SetTouches(at, TouchPhase.Ended, 1);
             Send(target, "OnMouseUp");
+            foreach (Component c in target.components.ToArray())
+                if (c is IPointerClickHandler && c.awoken && !c.destroyed) Call(c, "OnPointerClick", new PointerEventData(EventSystem.current));
             Input.touchList = new Touch[0];
         }
 
