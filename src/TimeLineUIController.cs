@@ -286,6 +286,7 @@ public class TimeLineUIController : BasicUIController, IPointerClickHandler
                 timeList.AddRange(calcData(tempData));
                 tempData.Clear();
                 tempData.Add(data.ElementAt(i).Key, data.ElementAt(i).Value);
+                lastState = data.ElementAt(i).Value.state;
             }
             else
             {
