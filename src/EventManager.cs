@@ -39,7 +39,7 @@ public class EventManager {
     public void UpdateEvent() {
         for (int i = _EventDataList.Count - 1; i >= 0; i--) {
             if (_EventDataList[i]._Expired ) { 
-                _EventDataList.RemoveAt(i--);
+                _EventDataList.RemoveAt(i);
                 // Tells the view side that the event list changed so the event icons are rebuilt.
                 Singleton<EventViewManager>.Instance.isEventViewDirty = true;
             }
