@@ -32,12 +32,8 @@ namespace UnityEngine.UI
         public float fillAmount { get; set; } = 1f;
     }
 
-    public class Selectable : UIBehaviour
-    {
-        public bool interactable { get; set; } = true;
-    }
 
-    public class Button : Selectable
+    public class Button : UIBehaviour
     {
         public class ButtonClickedEvent : UnityEvent
         {
@@ -46,12 +42,12 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
-    public class Toggle : Selectable
+    public class Toggle : UIBehaviour
     {
         public bool isOn { get; set; }
     }
 
-    public class Dropdown : Selectable
+    public class Dropdown : UIBehaviour
     {
         public List<string> options { get; set; } = new List<string>();
         public int value { get; set; }

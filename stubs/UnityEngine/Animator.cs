@@ -54,11 +54,6 @@ namespace UnityEngine
             parameters[name] = value;
         }
 
-        public int GetInteger(string name)
-        {
-            return parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-        }
-
         public void SetFloat(string name, float value)
         {
             parameters[name] = value;

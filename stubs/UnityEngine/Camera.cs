@@ -6,7 +6,6 @@ namespace UnityEngine
         internal static Camera cached;
 
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
         public int pixelWidth { get; set; } = 1334;
         public int pixelHeight { get; set; } = 750;
 

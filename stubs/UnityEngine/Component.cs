@@ -91,16 +91,6 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this);
-        }
     }
 
     public class YieldInstruction

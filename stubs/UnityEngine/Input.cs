@@ -35,10 +35,5 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-
-        public static float time
-        {
-            get { return Host.Now; }
-        }
     }
 }
