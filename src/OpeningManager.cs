@@ -15,6 +15,7 @@ public class OpeningManager : MonoBehaviour
     {
         gameObject.SetActive(true);
         timer = 0f;
+        Singleton<GameController>.Instance.CurrentControlState = ControlState.EGS_Opening;
     }
 
     void Update()
@@ -36,6 +37,7 @@ public class OpeningManager : MonoBehaviour
         if (timer < 0f)
             return;
         timer = -1f;
+        Singleton<GameController>.Instance.CurrentControlState = ControlState.ECS_None;
         // GameController calls DestroyOpening on entering EGS_Newbie.
         Singleton<GameController>.Instance.CurrentGameState = GameState.EGS_Newbie;
     }

@@ -19,9 +19,13 @@ public class StartTests
         Scene.Do("call TextPopUp TextPopUp.noActionFunc");
         Scene.Run(0.5f);
         Assert.Equal(GameState.EGS_Opening, Scene.Game.CurrentGameState);
+        Assert.Contains("screen Opening", GoogleAnalyticsV4.Hits);
+        Scene.Do("tap Tile_4_0");
+        Assert.Equal(0, Scene.Data.AchievementCounter[(int)AchievementCounter.Gardener]);
 
         Scene.Run(11);
         Assert.Equal(GameState.EGS_Newbie, Scene.Game.CurrentGameState);
+        Assert.Equal(ControlState.ECS_None, Scene.Game.CurrentControlState);
         Assert.Null(Scene.Game.OpeningObject);
         Scene.NoErrors();
     }
