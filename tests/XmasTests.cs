@@ -141,23 +141,30 @@ public class XmasTests
     }
 
     [Fact]
-    public void ATreeFromTheBagIsConfirmedThenPlacedByATapOnTheMapAndTheBagLosesOne()
+    public void TreesFromTheBagAreConfirmedThenPlacedByATapOnTheMapEvenTwiceOnOneSpot()
     {
         Open();
-        Give(Item.ForestXmasTree, 2);
-        Scene.Do("call Xmas UIXmasMission.OpenUI");
-        Scene.Do("call Xmas UIXmasMission.OnClickPlaceObject 9");
-        Assert.Equal("Place it here?", Scene.Ui<TextPopUp>(UITAG.TextPopUp).content.text);
-        Scene.Do("call TextPopUp TextPopUp.yesActionFunc");
-        Assert.Equal(ControlState.ECS_XmasObject, Scene.Game.CurrentControlState);
-        Scene.Do("tap Tile_8_4");
-        Scene.Run(0.5f);
-        Assert.Equal(1, Xmas.GetQuantity(Item.ForestXmasTree));
+        Give(Item.ForestXmasTree, 3);
+        for (int i = 1; i <= 2; i++)
+        {
+            Scene.Do("call Xmas UIXmasMission.OpenUI");
+            Scene.Do("call Xmas UIXmasMission.OnClickPlaceObject 9");
+            Assert.Equal("Place it here?", Scene.Ui<TextPopUp>(UITAG.TextPopUp).content.text);
+            Scene.Do("call TextPopUp TextPopUp.yesActionFunc");
+            Assert.Equal(ControlState.ECS_XmasObject, Scene.Game.CurrentControlState);
+            Scene.Do("tap Tile_8_4");
+            Scene.Run(0.5f);
+            Assert.Equal(3 - i, Xmas.GetQuantity(Item.ForestXmasTree));
+            Assert.Equal(i, Xmas.XmasObject.Count);
+            Assert.Equal(ControlState.ECS_None, Scene.Game.CurrentControlState);
+        }
         Vector3 tile = Scene.Tile(8, 4).transform.position;
-        KeyValuePair<CustomVector3, int> placed = Xmas.XmasObject.Single();
-        Assert.Equal(9, placed.Value);
-        Assert.True(D(new Vector3(placed.Key.x, placed.Key.y), tile) < 0.01f && placed.Key.z == placed.Key.y);
-        Assert.Equal("XmasTree(Clone)", Events.XmasObjectsView[placed.Key].name);
+        foreach (KeyValuePair<CustomVector3, int> placed in Xmas.XmasObject)
+        {
+            Assert.Equal(9, placed.Value);
+            Assert.True(D(new Vector3(placed.Key.x, placed.Key.y), tile) < 0.01f && placed.Key.z == placed.Key.y);
+            Assert.Equal("XmasTree(Clone)", Events.XmasObjectsView[placed.Key].name);
+        }
         Scene.NoErrors();
     }
 
@@ -183,9 +190,10 @@ public class XmasTests
         Assert.Equal(0, Xmas.ElfCount);
         Assert.Equal(new[] { gift, elf }, new[] { Xmas.LastGiftTime, Xmas.LastCollectElfTimer });
         Assert.True(Xmas.hasSnowman && Xmas.Snowmans[0] == 9004 && Events.SnowmansObject.Count == 1);
-        CustomVector3 at = new CustomVector3(12.5f, 7.25f, 7.25f);
-        Assert.Equal((int)Item.XmasFlower, Xmas.XmasObject[at]);
-        Assert.Equal("XmasFlower(Clone)", Events.XmasObjectsView[at].name);
+        KeyValuePair<CustomVector3, int> at = Xmas.XmasObject.Single();
+        Assert.Equal((int)Item.XmasFlower, at.Value);
+        Assert.True(at.Key.x == 12.5f && at.Key.y == 7.25f && at.Key.z == 7.25f);
+        Assert.Equal("XmasFlower(Clone)", Events.XmasObjectsView[at.Key].name);
         Scene.NoErrors();
     }
 
