@@ -99,7 +99,7 @@ public class GameController : Singleton<GameController> {
         //ANDROID BACK키 입력 처리
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            // Back on the title screen saves and quits; elsewhere it closes the currently open
+            // Back on the home screen saves and quits; elsewhere it closes the currently open
             // normal UI.
             if ( Singleton<UIManager>.Instance.CurrentOpenedNormalUI == UITAG.HomeScreen)
             {
