@@ -210,7 +210,7 @@ public static class SceneBuilder
         Manager<DemoControl>();
         Manager<PushNotificationManager>();
 
-        // The windmill stands in the middle of the island, the ice mountain on its first ice tile.
+        // The windmill stands in the middle of the island, the ice mountain on its first ice tile, showing level 1.
         GameObject mill = Obj("windmill", null, center.x, center.y);
         mill.AddComponent<Animator>();
         mill.AddComponent<BoxCollider2D>();
@@ -221,7 +221,11 @@ public static class SceneBuilder
         millView.WindmillSprite = Sprites("Windmill", 4);
         millView.BladeSprite = Sprites("Blade", 2);
         GameObject iceMountain = Obj("IceMountain", null, (ice ?? center).x, (ice ?? center).y);
-        iceMountain.AddComponent<IceMountainView>();
+        IceMountainView iceView = iceMountain.AddComponent<IceMountainView>();
+        iceView.IceLevel1 = Obj("IceLevel1", iceMountain);
+        (iceView.IceLevel2 = Obj("IceLevel2", iceMountain)).SetActive(false);
+        (iceView.IceLevel3 = Obj("IceLevel3", iceMountain)).SetActive(false);
+        (iceView.IceLevel4 = Obj("IceLevel4", iceMountain)).SetActive(false);
 
         // Tile fields that the game fills while it runs start empty (no placeholder tile).
         TileGround anyTile = define._River1[0];
