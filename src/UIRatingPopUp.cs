@@ -8,7 +8,7 @@ public class UIRatingPopUp : BasicUIController
     public void Rate()
     {
         Singleton<Player>.Instance._playerData.HasRate = true;
-        Application.OpenURL("market://details?id=com.lanratra.desertopia");
+        Singleton<UIManager>.Instance.GetUIController<UISetting>(UITAG.Setting).onClickGooglePlay();
         CloseUI();
     }
 

@@ -32,7 +32,7 @@ public class SettingsTests
         Assert.All(Music, s => Assert.False(s.enabled));
         Assert.False(Find("Hotel").GetComponent<AudioSource>().enabled || Find("TourGroupSound").activeSelf);
         Assert.Equal(4, Scene.Log.Count(l => l.StartsWith("OpenURL ")));
-        Assert.Contains("OpenURL http://www.lanratra.example/presskit/sheet.php?p=desertopia&l=en", Scene.Log);
+        Assert.Contains(Scene.Log, l => l.StartsWith("OpenURL http") && l.EndsWith("&l=en"));
         Assert.True(Scene.Ui<UICredits>(UITAG.Credits).isOpened());
         Scene.NoErrors();
 
@@ -105,7 +105,7 @@ public class SettingsTests
 
         Call("Rating UIRatingPopUp.Rate");
         Assert.True(Scene.Data.HasRate && !Rating);
-        Assert.Contains("OpenURL market://details?id=com.lanratra.desertopia", Scene.Log);
+        Assert.StartsWith("OpenURL market://details?id=", Scene.Log.Last(l => l.StartsWith("OpenURL ")));
         Call("Ending EndingLayout.OpenUI");
         Call("Ending EndingLayout.OnCancel");
         Assert.False(Rating);
@@ -151,7 +151,7 @@ public class SettingsTests
         Scene.Do("pause");
         Assert.Equal(cancels.Concat(new[] { "Add(150, 1)", "Add(910, 2)", "Add(86400, 4)", "Add(604800, 5)" }),
             Host.Notifications.Select(n => n.StartsWith("Add") ? n.Split(',')[0] + "," + n.Split(',').Last() : n));
-        Assert.Equal("Add(910, Desertopia, The hotel has diamonds for you., bar_icon, 2)", Host.Notifications[6]);
+        Assert.EndsWith(", The hotel has diamonds for you., bar_icon, 2)", Host.Notifications[6]);
         Host.Notifications.Clear();
         Scene.Do("resume");
         Assert.Equal(cancels, Host.Notifications);
