@@ -74,7 +74,7 @@ public static class Program
                 break;
             case "inspect/2":
                 foreach (Component c in Find(w[1], true).GetComponents<Component>())
-                    Dump(c.GetType().Name, c, BindingFlags.Public | BindingFlags.Instance, true);
+                    Dump(c.GetType().Name, c, true);
                 break;
             case "quit/1":
                 quit = true;
@@ -129,28 +129,25 @@ public static class Program
         string methodName = w[2].Substring(dot + 1);
         foreach (object c in go.GetComponents<Component>().Append<object>(go))
         {
-            for (Type t = c.GetType(); t != null; t = t.BaseType)
+            if (c.GetType().Name != typeName)
+                continue;
+            foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
             {
-                if (t.Name != typeName)
+                ParameterInfo[] ps = m.GetParameters();
+                if (m.Name != methodName || ps.Length != w.Length - 3)
                     continue;
-                foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+                object[] args = new object[ps.Length];
+                for (int i = 0; i < ps.Length; i++)
                 {
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (m.Name != methodName || ps.Length != w.Length - 3)
-                        continue;
-                    object[] args = new object[ps.Length];
-                    for (int i = 0; i < ps.Length; i++)
-                    {
-                        Type pt = ps[i].ParameterType;
-                        args[i] = pt.IsEnum ? Enum.Parse(pt, w[i + 3], true) : Convert.ChangeType(w[i + 3], pt, CultureInfo.InvariantCulture);
-                    }
-                    object result = m.Invoke(c, args);
-                    if (m.ReturnType != typeof(void))
-                        Console.WriteLine(Describe(result));
-                    return;
+                    Type pt = ps[i].ParameterType;
+                    args[i] = pt.IsEnum ? Enum.Parse(pt, w[i + 3], true) : Convert.ChangeType(w[i + 3], pt, CultureInfo.InvariantCulture);
                 }
-                throw new ArgumentException(typeName + " has no method " + methodName + " with " + (w.Length - 3) + " arguments");
+                object result = m.Invoke(c, args);
+                if (m.ReturnType != typeof(void))
+                    Console.WriteLine(Describe(result));
+                return;
             }
+            throw new ArgumentException(typeName + " has no method " + methodName + " with " + (w.Length - 3) + " arguments");
         }
         throw new ArgumentException(go.name + " has no component " + typeName);
     }
@@ -176,14 +173,14 @@ public static class Program
     }
 
     // Public fields (and, one level down, those of plain game objects) one per line.
-    static void Dump(string prefix, object owner, BindingFlags flags, bool expand)
+    static void Dump(string prefix, object owner, bool expand)
     {
-        foreach (FieldInfo f in owner.GetType().GetFields(flags))
+        foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
             object value = f.GetValue(owner);
             Console.WriteLine(prefix + "." + f.Name + " = " + Describe(value));
             if (expand && value != null && !(value is UnityEngine.Object) && !(value is IEnumerable) && value.GetType().IsClass && value.GetType().Assembly == typeof(Player).Assembly)
-                Dump(prefix + "." + f.Name, value, flags, false);
+                Dump(prefix + "." + f.Name, value, false);
         }
     }
 

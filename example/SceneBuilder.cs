@@ -40,9 +40,9 @@ public static class SceneBuilder
         return new Vector3(x * TileWidth + TileWidth / 2, y * TileHeight + TileHeight / 2 + (x % 2 == 1 ? TileHeight / 2 : 0), 0);
     }
 
-    public static void Build(string dataDir = null)
+    public static void Build()
     {
-        dataDir = dataDir ?? DefaultDataDir();
+        string dataDir = DefaultDataDir();
         Host.BeginScene();
         prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
@@ -82,9 +82,7 @@ public static class SceneBuilder
         WorldMapGrid grid = worldMap.AddComponent<WorldMapGrid>();
         grid._GridPrefab = Prefab("GridCell");
         receiver.worldMapGrid = grid;
-        Dictionary<int, string[]> groundRows = new Dictionary<int, string[]>();
-        foreach (string[] row in Csv(Path.Combine(dataDir, "Ground.csv")))
-            groundRows[int.Parse(row[0])] = row;
+        Dictionary<int, GroundTableData> groundRows = new CSVReader<GroundTableData>().loadTable(tables.GroundTableCSVFile);
         SortedDictionary<int, TileGround>[] rivers = { new SortedDictionary<int, TileGround>(), new SortedDictionary<int, TileGround>() };
         Vector3 min = new Vector3(float.MaxValue, float.MaxValue, 0), max = new Vector3(float.MinValue, float.MinValue, 0);
         Vector3? ice = null;
@@ -97,9 +95,8 @@ public static class SceneBuilder
             TileGround ground = tile.AddComponent<TileGround>();
             ground._Height = height;
             HashSet<int> types = new HashSet<int>();
-            for (int i = 1; i < groundRows[height].Length; i++)
+            foreach (int type in groundRows[height].grounds)
             {
-                int type = int.Parse(groundRows[height][i]);
                 if (types.Add(type))
                 {
                     TileGroundView view = Add<TileGroundView>(tile, ((GroundType)type).ToString());
@@ -385,16 +382,13 @@ public static class SceneBuilder
     }
 
     // A tap on it (with its collider) runs action through its ClickEvent.
-    static ClickEvent Click(GameObject go, UnityAction action)
+    static void Click(GameObject go, UnityAction action)
     {
         go.AddComponent<BoxCollider2D>();
         ClickEvent click = go.AddComponent<ClickEvent>();
-        click.BeginCallBackFunction = new UnityEvent();
-        click.CancelCallBackFunction = new UnityEvent();
         click.EndCallBackFunction = new UnityEvent();
         if (action != null)
             click.EndCallBackFunction.AddListener(action);
-        return click;
     }
 
     static GameObject Tappable(string name, GameObject parent, float x, float y, UnityAction action)

@@ -14,7 +14,6 @@ public class IslandEventTests
     static EventManager Events => Scene.Player._EventManager;
     static EventViewManager View => Singleton<EventViewManager>.Instance;
     static TextPopUp PopUp => Scene.Ui<TextPopUp>(UITAG.TextPopUp);
-    static string Text(int id) => Singleton<TableManager>.Instance._LocalizationTextTable[id].textDic[Scene.Player._CurrentLanguage];
     static int Count(string prefix) => Host.AllObjects.Count(o => o.name.StartsWith(prefix) && o.name.EndsWith("(Clone)"));
     static string[] Nodes() => Host.AllObjects.Where(o => o.name == "TimeLineNode(Clone)").Select(o => o.GetComponent<TimeLineNodeItem>().text.text).ToArray();
     static TileGroundData D(int x, int y) => Scene.Tile(x, y)._TileGroundData;
@@ -68,7 +67,7 @@ public class IslandEventTests
             Assert.Same(audio.ShipSound, audio.EffectSoundSource.clip);
             int entries = timeline.Count;
             Scene.Do(i % 2 == 0 ? "tap TourGroupShip" : "tap HotelShip");
-            Assert.Equal(Text(Asks[i]), PopUp.content.text);
+            Assert.Equal(Scene.Text(Asks[i]), PopUp.content.text);
             Scene.Do("call TextPopUp TextPopUp.yesActionFunc");
             EventData e = E(Types[i]);
             Scene.Run(2.1f);
@@ -170,9 +169,9 @@ public class IslandEventTests
         View.isEventViewDirty = true;
         Scene.Run(0.05f);
         Text talk = Scene.Ui<UICloudTalkDialog>(UITAG.CloudTalk).talkText;
-        Assert.Equal((true, Text(2045), true), (Scene.Data.SunAvailable, talk.text, View.LakeMonsterShadow.activeSelf));
+        Assert.Equal((true, Scene.Text(2045), true), (Scene.Data.SunAvailable, talk.text, View.LakeMonsterShadow.activeSelf));
         Scene.Do("tap LakeMonsterShadow");
-        Assert.Equal((false, Text(2044), true), (View.LakeMonsterShadow.activeSelf, talk.text, Scene.Data.IsLakeMonsterAvailable));
+        Assert.Equal((false, Scene.Text(2044), true), (View.LakeMonsterShadow.activeSelf, talk.text, Scene.Data.IsLakeMonsterAvailable));
         Assert.Equal((15, Scene.Tile(12, 6)), (Scene.Data.NextMonsterData._MonsterID, Scene.Data.NextMonsterData._Parent));
         Scene.NoErrors();
     }
@@ -186,7 +185,7 @@ public class IslandEventTests
         for (int i = 0; i < 10; i++)
         {
             Scene.Do("tap GoodShip");
-            Assert.Equal(string.Format(Text(2036), i == 0 ? 500 : 100), PopUp.content.text);
+            Assert.Equal(string.Format(Scene.Text(2036), i == 0 ? 500 : 100), PopUp.content.text);
             Scene.Do("call TextPopUp TextPopUp.yesActionFunc");
             Scene.Run(0.05f);
             Assert.Equal(energy += i == 0 ? 500 : 100, Scene.Data.Energy);
@@ -225,7 +224,7 @@ public class IslandEventTests
         Scene.Run(10);
         TimeLineUIController ui = Scene.Ui<TimeLineUIController>(UITAG.Timeline);
         Assert.True(ui.isOpened());
-        Assert.Equal(new[] { Text(6004), Text(6005) }, Nodes());
+        Assert.Equal(new[] { Scene.Text(6004), Scene.Text(6005) }, Nodes());
         Assert.True(ui.endLine.GetComponent<Image>().fillAmount >= 1f);
         Scene.Do("tap Timeline");
         Assert.False(ui.isOpened());
@@ -278,7 +277,7 @@ public class IslandEventTests
             { icon = "I" + text[i], textId = text[i], isCollect = text[i] > 6008, state = i < 4 ? GameState.EGS_Newbie : GameState.EGS_Gameplay });
         Scene.Do("call UIManager UIManager.onClickTimeLineUI");
         Scene.Run(10);
-        Assert.Equal(new[] { 6010, 6004, 6011, 6005 }.Select(Text), Nodes());
+        Assert.Equal(new[] { 6010, 6004, 6011, 6005 }.Select(Scene.Text), Nodes());
         Scene.NoErrors();
     }
 }

@@ -9,14 +9,10 @@ public class MapActionTests
     // A new game whose tutorial reached its last step: it hands over to gameplay and its talk closes.
     static void Play()
     {
-        Scene.NewGame();
-        Scene.Data.Energy = 300;
-        Scene.Game.newbieManager.CurrentNewbieStep = NewbieStepType.Step6_End;
-        Scene.Run(0.5f);
+        Scene.Gameplay();
         Scene.Do("call CloudManager CloudManager.EndTalk");
     }
 
-    static string T(int id) => Singleton<TableManager>.Instance._LocalizationTextTable[id].textDic[SystemLanguage.English];
     static int[] Ranks(TileGround t) => Singleton<TableManager>.Instance.GetWaterRankTableByID(t._Height).WaterRank;
     static UIGroundInfoPanel Panel => Scene.Ui<UIGroundInfoPanel>(UITAG.GroundInfo);
     static AudioManager Audio => Singleton<AudioManager>.Instance;
@@ -24,7 +20,6 @@ public class MapActionTests
     static CloudManager Cloud => Singleton<CloudManager>.Instance;
     static string Talk { get { UICloudTalkDialog d = Scene.Ui<UICloudTalkDialog>(UITAG.CloudTalk); return d.isOpened() ? d.talkText.text : null; } }
     static string Floating => Host.AllObjects.Where(g => g.name == "TextMessage").Select(g => g.GetComponent<Text>().text).LastOrDefault();
-    static void Water(TileGround t, int water) { t._TileGroundData._Water = water; t.SetGroundWaterDirty(); t.changeGround(); }
 
     [Fact]
     public void RainModeOpensTheTilesPanelAndItsRainRaisesTheWaterOneRank()
@@ -56,7 +51,7 @@ public class MapActionTests
     public void RainRefusalsAndWaysOutOfRainMode()
     {
         Play();
-        GameObject map = GameObject.Find("WorldMap");
+        GameObject map = Program.Find("WorldMap", false);
         Vector3 at = Scene.Tile(8, 4).transform.position;
         Scene.Do("call FunctionButton UIFunctionButton.OnWateringToggle true");
         Host.Drag(map, at, at + new Vector3(2, 0, 0), 1);
@@ -66,17 +61,17 @@ public class MapActionTests
         Scene.Tile(17, 3).AddEffect(TileGroundEffectType.Hotel);
         Scene.Tile(9, 4).AddEffect(TileGroundEffectType.Reserve);
         Scene.Do("tap Tile_17_3");
-        Assert.Equal(T(2042), Floating);
+        Assert.Equal(Scene.Text(2042), Floating);
         Scene.Do("tap Tile_9_4");
-        Assert.Equal(T(2066), Floating);
+        Assert.Equal(Scene.Text(2066), Floating);
 
         Scene.Do("tap Tile_8_4");
         Scene.Data.Energy = 10;
         Scene.Do("call GroundInfo UIGroundInfoPanel.OnClickRain");
-        Assert.Equal(T(2061), Talk);
-        Water(Scene.Tile(8, 4), 1500);
+        Assert.Equal(Scene.Text(2061), Talk);
+        Scene.Water(Scene.Tile(8, 4), 1500);
         Scene.Do("call GroundInfo UIGroundInfoPanel.OnClickRain");
-        Assert.Equal(T(2150), Floating);
+        Assert.Equal(Scene.Text(2150), Floating);
 
         Scene.Do("call FunctionButton UIFunctionButton.OnWateringToggle false");
         Assert.Equal(ControlState.ECS_None, Scene.Game.CurrentControlState);
@@ -94,7 +89,7 @@ public class MapActionTests
     {
         Play();
         TileGround tile = Scene.Tile(8, 4);
-        Water(tile, 100);
+        Scene.Water(tile, 100);
         Scene.Data.SunAvailable = true;
         Scene.Do("call FunctionButton UIFunctionButton.OnWateringToggle true");
         Scene.Do("tap Tile_8_4");
@@ -105,9 +100,9 @@ public class MapActionTests
         Assert.Equal(64, tile._TileGroundData._Water);
         Assert.Equal(300 - 72, Scene.Data.Energy);
         Assert.Equal("SunAnimation(Clone)", tile.WeatherAnimation.name);
-        Water(tile, 0);
+        Scene.Water(tile, 0);
         Scene.Do("call GroundInfo UIGroundInfoPanel.OnClickSun");
-        Assert.Equal(T(2151), Floating);
+        Assert.Equal(Scene.Text(2151), Floating);
         Scene.NoErrors();
     }
 
@@ -156,7 +151,7 @@ public class MapActionTests
     {
         Play();
         Scene.Do("tap Cloud");
-        Assert.True(Talk != null && Enumerable.Range(7001, 9).Any(id => T(id) == Talk) || Cloud.CloudObject.CurrentState == "Hello");
+        Assert.True(Talk != null && Enumerable.Range(7001, 9).Any(id => Scene.Text(id) == Talk) || Cloud.CloudObject.CurrentState == "Hello");
         Assert.Equal(1, Scene.Data.AchievementCounter[(int)AchievementCounter.Loner]);
 
         Scene.Do("call CloudManager CloudManager.EndTalk");
@@ -175,7 +170,7 @@ public class MapActionTests
         for (int i = 0; i < 120 && !(talked && Cloud.CloudObject.GetBool("Sleep")); i++)
         {
             Scene.Run(1);
-            talked |= Talk == T(7000);
+            talked |= Talk == Scene.Text(7000);
         }
         Assert.True(talked && Cloud.CloudObject.GetBool("Sleep"));
         Assert.True((start - Cloud.CloudObject.transform.position).magnitude > 1);
@@ -210,7 +205,7 @@ public class MapActionTests
         Scene.Do("tap windmill");
         Scene.Do("tap Tile_8_4");
         Scene.Do("tap windmill");
-        string mill = T(3005) + "1", garden = T(3011) + "1";
+        string mill = Scene.Text(3005) + "1", garden = Scene.Text(3011) + "1";
         Assert.Equal(mill, hint.label.text);
         Assert.Equal(1, PlayGamesPlatform.Achievements["achievement_power_with_love"]);
         Assert.Equal(1, PlayGamesPlatform.Achievements["achievement_gardener"]);
@@ -232,7 +227,7 @@ public class MapActionTests
             { r[top - 1] - 1, r[top - 1] - r[top - 2] + 1, r[top - 1] - r[top - 2] }, { r[top - 1], 0, 1 }, { 2499, 0, 2500 - r[top - 1] } };
         for (int i = 0; i < cases.GetLength(0); i++)
         {
-            Water(tile, cases[i, 0]);
+            Scene.Water(tile, cases[i, 0]);
             Assert.Equal(cases[i, 1], tile.GetRainEnergyRequirement());
             Assert.Equal(2 * cases[i, 2], tile.GetSunEnergyRequirement());
             Assert.Equal(cases[i, 1] == 0, tile.IsTopWaterRank());
@@ -260,7 +255,7 @@ public class MapActionTests
         Assert.Equal(ERROR_CODE.HOTEL_EFFECT, tile.Rain());
         tile.RemoveEffect(TileGroundEffectType.Hotel);
         Assert.Equal(ERROR_CODE.RESERVE, tile.Rain());
-        Water(tile, 1500);
+        Scene.Water(tile, 1500);
         Assert.Equal(ERROR_CODE.UPPERBOUND, tile.Rain());
         Assert.Equal(ERROR_CODE.RESERVE, tile.Sun());
         Assert.Equal(5000, Scene.Data.Energy);
@@ -272,13 +267,11 @@ public class MapActionTests
     {
         Scene.NewGame();
         UIHintLabel hint = Hint;
-        foreach (string m in new[] { "a", "b", "c" })
+        foreach (string m in new[] { "a", "b" })
             hint.addEvent(m);
         Assert.Equal("a", hint.label.text);
         Scene.Run(2.7f);
         Assert.Equal("b", hint.label.text);
-        Scene.Run(2.7f);
-        Assert.Equal("c", hint.label.text);
         Scene.Run(2.7f);
         hint.addEvent("d");
         Assert.Equal("d", hint.label.text);

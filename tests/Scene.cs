@@ -67,6 +67,21 @@ public static class Scene
         return Singleton<UIManager>.Instance.GetUIController<T>(tag);
     }
 
+    // The English text of a Localization.csv id.
+    public static string Text(int id)
+    {
+        return Singleton<TableManager>.Instance._LocalizationTextTable[id].textDic[SystemLanguage.English];
+    }
+
+    // Sets a tile's water and lets its ground follow at once.
+    public static TileGround Water(TileGround tile, int water)
+    {
+        tile._TileGroundData._Water = water;
+        tile.SetGroundWaterDirty();
+        tile.changeGround();
+        return tile;
+    }
+
     public static TileGround Tile(int x, int y)
     {
         return Singleton<Player>.Instance.GetTileByCoordinate(x, y);

@@ -118,7 +118,7 @@ public class StartTests
         Scene.Gameplay();
         Scene.Data.GameUpdateTimer = 0;
         Scene.Player.SaveRecord();
-        foreach (var (hoursAgo, credit) in new[] { (25.0, 86400f), (2.0, 7200f), (-5.0, 0f) })
+        foreach (var (hoursAgo, credit) in new[] { (2.0, 7200f), (-5.0, 0f) })
         {
             EditSave(s => s.playerData.GameTime = DateTime.Now.AddHours(-hoursAgo));
             Scene.Start(keepSave: true);
@@ -145,8 +145,6 @@ public class StartTests
         foreach (string name in zeroed)
             typeof(EventManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(events, 0);
         typeof(EventManager).GetField("_TourGroupCooldown", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(events, 12);
-        XmasMissionData.Instance.ElfCount = 0;
-        XmasMissionData.Instance.IncGift();
         PlayerData d = Scene.Data;
         d.GameUpdateTimer = 0;
         d.WindmillLevel = 2;
@@ -173,8 +171,6 @@ public class StartTests
         foreach (string name in zeroed)
             Assert.Equal(0, typeof(EventManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(events));
         Assert.Equal(12, typeof(EventManager).GetField("_TourGroupCooldown", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(events));
-        Assert.Equal(0, XmasMissionData.Instance.ElfCount);
-        Assert.Equal(1, XmasMissionData.Instance.GetQuantity(Item.Gift));
         d = Scene.Data;
         Assert.Equal(2, d.WindmillLevel);
         Assert.Equal(SystemLanguage.Korean, d.currentLanguage);

@@ -14,7 +14,6 @@ public class StoreTests
     static System.Collections.Generic.List<TileGround> Tiles => Scene.Player.GetAllTileGround();
     static ControlState Mode => Scene.Game.CurrentControlState;
 
-    static string Loc(int id) => Singleton<TableManager>.Instance._LocalizationTextTable[id].textDic[SystemLanguage.English];
     static string Cell(string cell, int text) => Program.Find(cell, true).GetComponentsInChildren<Text>(true)[text].text;
     static bool Exists(string name) => Host.AllObjects.Any(o => o.name == name && o.activeInHierarchy);
     // A store button pressed.
@@ -67,7 +66,7 @@ public class StoreTests
     static void Refused(string text = null)
     {
         Assert.True(PopUp.isOpened());
-        Assert.Equal(text ?? Loc(2029), PopUp.content.text);
+        Assert.Equal(text ?? Scene.Text(2029), PopUp.content.text);
         Yes();
     }
 
@@ -231,9 +230,9 @@ public class StoreTests
 
         Data.MeteorInvetory = 1;
         Open(0);
-        Assert.Equal(Loc(2012), Cell("Product5", 1));
+        Assert.Equal(Scene.Text(2012), Cell("Product5", 1));
         Press("BuyMeteor");
-        Assert.Equal(Loc(2032), PopUp.content.text);
+        Assert.Equal(Scene.Text(2032), PopUp.content.text);
         Scene.Do("call TextPopUp TextPopUp.noActionFunc");
 
         Data.WindmillLevel = 9;
@@ -244,7 +243,7 @@ public class StoreTests
         Assert.Equal("Max level", Cell("Product4", 1));
         Assert.Equal("Energy per minute: 400. Energy per tap: 20.", Cell("Product4", 3));
         Press("BuyWindmillLevel");
-        Refused(Loc(2033));
+        Refused(Scene.Text(2033));
         Assert.Equal(1000, Data.GameCoin);
         Scene.NoErrors();
     }
@@ -270,7 +269,7 @@ public class StoreTests
 
         Open(hotelTiles * 20);
         Press("BuyHotelLandContract");
-        Assert.Equal(Loc(2097), PopUp.content.text);
+        Assert.Equal(Scene.Text(2097), PopUp.content.text);
         Assert.Equal(0, Data.GameCoin);
         Assert.True(hotel._Expired);
         Assert.DoesNotContain(Tiles, t => t.HasEffect(TileGroundEffectType.Hotel));

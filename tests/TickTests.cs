@@ -47,15 +47,6 @@ public class TickTests
         Scene.Do("call Player Player.GameUpdate 1");
     }
 
-    static TileGround Ground(int x, int y, int water)
-    {
-        TileGround tile = Scene.Tile(x, y);
-        tile._TileGroundData._Water = water;
-        tile.SetGroundWaterDirty();
-        tile.changeGround();
-        return tile;
-    }
-
     static MonsterData Put(TileGround tile, int id)
     {
         MonsterData m = MonsterData.CreateWithID(id, tile);
@@ -68,8 +59,8 @@ public class TickTests
     {
         Begin();
         // height 4: thresholds 30, 65, ... 1430, then 2500 (MaxWater) = the top rank 15
-        Assert.Equal(GroundType.EGT_Desert_1, Ground(9, 5, 29)._TileGroundData._CurrentGroundType);
-        TileGround tile = Ground(9, 5, 30);
+        Assert.Equal(GroundType.EGT_Desert_1, Scene.Water(Scene.Tile(9, 5), 29)._TileGroundData._CurrentGroundType);
+        TileGround tile = Scene.Water(Scene.Tile(9, 5), 30);
         Assert.Equal(GroundType.EGT_Desert_2, tile._TileGroundData._CurrentGroundType);
         Assert.Equal(1, tile._CurrentWaterRank);
         Assert.False(tile.IsTopWaterRank());
@@ -77,18 +68,18 @@ public class TickTests
         Assert.False(tile.changeGround());                       // not dirty
         tile.SetGroundWaterDirty();
         Assert.False(tile.changeGround());                       // same rank, same ground
-        Assert.Equal(GroundType.EGT_Grassland_1, Ground(9, 5, 229)._TileGroundData._CurrentGroundType);
-        tile = Ground(9, 5, 1500);
+        Assert.Equal(GroundType.EGT_Grassland_1, Scene.Water(Scene.Tile(9, 5), 229)._TileGroundData._CurrentGroundType);
+        tile = Scene.Water(Scene.Tile(9, 5), 1500);
         Assert.Equal(GroundType.EGT_Forest_4, tile._TileGroundData._CurrentGroundType);
         Assert.True(tile.IsTopWaterRank());
-        Assert.Equal(GroundType.EGT_IceMountain_1, Ground(3, 10, 0)._TileGroundData._CurrentGroundType);
-        Assert.Equal(GroundType.EGT_Rock, Ground(3, 8, 59)._TileGroundData._CurrentGroundType);
-        Assert.Equal(GroundType.EGT_Snow, Ground(3, 8, 60)._TileGroundData._CurrentGroundType);
+        Assert.Equal(GroundType.EGT_IceMountain_1, Scene.Water(Scene.Tile(3, 10), 0)._TileGroundData._CurrentGroundType);
+        Assert.Equal(GroundType.EGT_Rock, Scene.Water(Scene.Tile(3, 8), 59)._TileGroundData._CurrentGroundType);
+        Assert.Equal(GroundType.EGT_Snow, Scene.Water(Scene.Tile(3, 8), 60)._TileGroundData._CurrentGroundType);
 
         // timeline: desert straight to bush grows a bush; the river head turning lake
         int entries = TimeLineManager.Instance.timeLineDic.Count;
-        Ground(10, 5, 600);
-        Ground(9, 7, 2000);
+        Scene.Water(Scene.Tile(10, 5), 600);
+        Scene.Water(Scene.Tile(9, 7), 2000);
         Assert.Equal(GroundType.EGT_Lake, Scene.Tile(9, 7)._TileGroundData._CurrentGroundType);
         Assert.Equal(new[] { 6010, 6007 }, TimeLineManager.Instance.timeLineDic.Values.Skip(entries).Select(t => t.textId));
 
@@ -101,7 +92,7 @@ public class TickTests
         Assert.Equal(GroundType.EGT_Desert_3, tile._TileGroundData._CurrentGroundType);
 
         // water use: grassland uses 2, x1.5 +2 beside a desert, and toxicity 8 doubles it
-        tile = Ground(9, 3, 229);
+        tile = Scene.Water(Scene.Tile(9, 3), 229);
         tile.waterConsume();
         Assert.Equal(224, tile._TileGroundData._Water);
         tile._TileGroundData._Toxic = 8;
@@ -114,7 +105,7 @@ public class TickTests
     public void BirthsNeedMoreFoodThanEatenTheRightHeightAndConditionAndRespectTheCaps()
     {
         Begin();
-        TileGround tile = Ground(9, 5, 64);                       // desert 2: the sand beetle's
+        TileGround tile = Scene.Water(Scene.Tile(9, 5), 64);                       // desert 2: the sand beetle's
         tile._TileGroundData._Food = 1;
         Assert.Null(tile.MonsterBorn());                          // eats 1: needs more than 1
         tile._TileGroundData._Food = 2;
@@ -123,10 +114,10 @@ public class TickTests
         Assert.Null(tile.MonsterBorn());
 
         // three beetles on the island: no fourth; a crab would fit the food but not height 4
-        TileGround other = Ground(10, 5, 64);
+        TileGround other = Scene.Water(Scene.Tile(10, 5), 64);
         for (int i = 0; i < 3; i++)
             Put(other, 1);
-        TileGround shore = Ground(8, 4, 0), coast = Ground(2, 2, 0);   // seaside 1, heights 4 and 2
+        TileGround shore = Scene.Water(Scene.Tile(8, 4), 0), coast = Scene.Water(Scene.Tile(2, 2), 0);   // seaside 1, heights 4 and 2
         shore._TileGroundData._Food = coast._TileGroundData._Food = 3;
         Assert.Null(shore.MonsterBorn());
         Assert.Equal(3, coast.MonsterBorn()._MonsterID);
@@ -135,7 +126,7 @@ public class TickTests
         Assert.Null(coast.MonsterBorn());                          // a tile holds three
 
         // the lake creature: only once the lake is known, and only one on the island
-        TileGround lake = Ground(9, 7, 2000);
+        TileGround lake = Scene.Water(Scene.Tile(9, 7), 2000);
         lake._TileGroundData._Food = 20;
         Assert.Null(lake.MonsterBorn());
         Scene.Data.IsLakeMonsterAvailable = true;
@@ -146,7 +137,7 @@ public class TickTests
         // condition 1 never (ape, snowman: event creatures); 2 all desert or rock within two tiles
         Assert.False(tile.IsSpecialConditionMatch(1));
         Assert.True(Scene.Tile(4, 4).IsSpecialConditionMatch(2));
-        Ground(4, 2, 300);
+        Scene.Water(Scene.Tile(4, 2), 300);
         Assert.False(Scene.Tile(4, 4).IsSpecialConditionMatch(2));
         Scene.NoErrors();
     }
@@ -155,7 +146,7 @@ public class TickTests
     public void HungerMarksTheFirstCreatureALostHomeMarksAllAndTheDeadLeaveTheirTile()
     {
         Begin();
-        TileGround tile = Ground(9, 5, 64);
+        TileGround tile = Scene.Water(Scene.Tile(9, 5), 64);
         MonsterData beetle = Put(tile, 1), fox = Put(tile, 2);
         tile._TileGroundData._Food = 3;                           // 3 - 1 - 4 < 0
         tile.MonsterUpdate();
@@ -166,7 +157,7 @@ public class TickTests
         Assert.False(beetle._hungry || beetle._dying || beetle._DyingTickCount != 0);
 
         // the ape starves only when the tile's food is below its own
-        TileGround forest = Ground(4, 4, 600);
+        TileGround forest = Scene.Water(Scene.Tile(4, 4), 600);
         MonsterData ape = Put(forest, 49);
         Put(forest, 1);
         forest._TileGroundData._Food = 30;
@@ -174,10 +165,10 @@ public class TickTests
         Assert.False(ape._dying);
 
         // home = any of the last four stages: rank 5 still has desert 3, rank 8 none
-        Ground(9, 5, 300);
+        Scene.Water(Scene.Tile(9, 5), 300);
         tile.MonsterUpdate();
         Assert.False(beetle._homeless);
-        Ground(9, 5, 600);
+        Scene.Water(Scene.Tile(9, 5), 600);
         tile.MonsterUpdate();
         Assert.True(beetle._homeless && fox._homeless && beetle._dying);
         beetle._DyingTickCount = MonsterData.DyingTicks - 2;

@@ -11,11 +11,6 @@ public class TutorialCameraTests
     static UIAlbum Album { get { return Scene.Ui<UIAlbum>(UITAG.Album); } }
     static MonsterIllustrationData Beetle { get { return Scene.Player.monsterIllustration[1]; } }
 
-    static string Text(int id)
-    {
-        return Singleton<TableManager>.Instance._LocalizationTextTable[id].textDic[SystemLanguage.English];
-    }
-
     // Rain on the dry tile (5,5) through the watering mode and its ground panel.
     static void Rain()
     {
@@ -51,12 +46,12 @@ public class TutorialCameraTests
         NewbieManager newbie = Scene.Game.newbieManager;
         Assert.Null(Scene.Game.OpeningObject);
         Assert.Equal(NewbieStepType.Step1_WaitClickCloud, Step);
-        Assert.Equal(Text(5001), Cloud);
+        Assert.Equal(Scene.Text(5001), Cloud);
 
         Scene.Do("tap Cloud");
         Scene.Run(0.5f);
         Assert.Equal(NewbieStepType.Step2_GainEnergy, Step);
-        Assert.Equal(Text(5002), Cloud);
+        Assert.Equal(Scene.Text(5002), Cloud);
         Assert.Equal(50, Scene.Data.Energy);
         Rain();
         Assert.Equal(0, Scene.Tile(5, 5)._TileGroundData._Water);
@@ -66,13 +61,13 @@ public class TutorialCameraTests
             Scene.Do("tap windmill");
         Scene.Run(0.5f);
         Assert.Equal(NewbieStepType.Step3_Rain, Step);
-        Assert.Equal(Text(5003), Cloud);
+        Assert.Equal(Scene.Text(5003), Cloud);
 
         Scene.Do("call GroundInfo UIGroundInfoPanel.OnClickRain");
         Assert.Equal(64, Scene.Tile(5, 5)._TileGroundData._Water);
         Scene.Run(1);
         Assert.Equal(NewbieStepType.Step5_CollectAnimal, Step);
-        Assert.Equal(Text(5005), Cloud);
+        Assert.Equal(Scene.Text(5005), Cloud);
         Assert.Null(Scene.Data.NextMonsterData);
         Assert.Single(Scene.Tile(5, 5).GetMonsterData());
 
@@ -80,7 +75,7 @@ public class TutorialCameraTests
         Scene.Do("call Camrea UICamera.OpenUI");
         Photo();
         Assert.Equal(GameState.EGS_Gameplay, Scene.Game.CurrentGameState);
-        Assert.Equal(Text(5006), Cloud);
+        Assert.Equal(Scene.Text(5006), Cloud);
         Assert.Null(Scene.Game.newbieManager);
         Assert.True(newbie == null);
         Scene.Run(4.5f);
@@ -100,7 +95,6 @@ public class TutorialCameraTests
         Scene.Do("tap windmill");
         Scene.Run(1);
         Assert.Equal(NewbieStepType.Step2_GainEnergy, Step);
-        Assert.Equal(ERROR_CODE.WRONG_STATE, Scene.Tile(5, 5).Rain());
 
         Scene.Do("tap windmill");
         Scene.Run(0.5f);

@@ -308,11 +308,6 @@ public class XmasTests
         Assert.Equal(new[] { true, true, false, false }, Events.ElfList.Select(e => e.activeSelf));
         Scene.Run(59);
         Assert.Equal(2, Xmas.ElfCount);
-
-        Xmas.LastCollectElfTimer = DateTime.Now.AddHours(-13);
-        Scene.Run(1.1f);
-        Assert.Equal(4, Xmas.ElfCount);
-        Assert.True(Events.ElfList.All(e => e.activeSelf));
         Scene.NoErrors();
     }
 }

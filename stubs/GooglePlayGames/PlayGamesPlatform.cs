@@ -62,7 +62,6 @@ namespace GooglePlayGames
             instance = null;
             Achievements.Clear();
             Scores.Clear();
-            CallbackRunner.Clear();
         }
 
         private class LocalUser : ILocalUser
@@ -91,11 +90,6 @@ namespace GooglePlayGames
                 runner = new GameObject("PlayGamesCallbacks").AddComponent<CallbackRunner>();
             }
             runner.pending.Add(action);
-        }
-
-        public static void Clear()
-        {
-            runner = null;
         }
 
         private void Update()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems: EventSystem.current (pointer over UI only when Host.PointerOverUI), click handler types.
+// Stand-in for UnityEngine.EventSystems: EventSystem.current (a pointer is never over the UI), click handler types.
 namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour
@@ -11,7 +11,7 @@ namespace UnityEngine.EventSystems
 
         public bool IsPointerOverGameObject(int pointerId)
         {
-            return Host.PointerOverUI;
+            return false;
         }
 
         void OnEnable()

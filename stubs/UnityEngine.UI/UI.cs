@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public Material material { get; set; }
     }
 
     public class MaskableGraphic : Graphic

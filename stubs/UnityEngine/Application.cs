@@ -12,7 +12,7 @@ namespace UnityEngine
 
         public static SystemLanguage systemLanguage
         {
-            get { return Host.Language; }
+            get { return SystemLanguage.English; }
         }
 
         public static string version
@@ -37,11 +37,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Host.Log(message?.ToString());
-        }
-
-        public static void LogWarning(object message)
-        {
-            Host.Log("Warning: " + message);
         }
 
         public static void LogError(object message)

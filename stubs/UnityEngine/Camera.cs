@@ -60,11 +60,6 @@ namespace UnityEngine
         {
             get { return Camera.main != null ? Camera.main.pixelWidth : 1334; }
         }
-
-        public static int height
-        {
-            get { return Camera.main != null ? Camera.main.pixelHeight : 750; }
-        }
     }
 
     public class Renderer : Component

@@ -85,8 +85,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = this };
-            co.stack.Push(routine);
+            var co = new Coroutine { owner = this, routine = routine };
             Host.coroutines.Add(co);
             co.Advance();
             return co;
@@ -114,7 +113,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal object wait;
         internal double until;
         internal int waitFrame;
@@ -137,43 +136,24 @@ namespace UnityEngine
                 return;
             else if (wait is WaitForSeconds && Host.now + 1e-4 < until)
                 return;
-            else if (wait is Coroutine c && !c.done)
-                return;
             Advance();
         }
 
         internal void Advance()
         {
-            while (!done)
+            try
             {
-                IEnumerator top = stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Host.Log("Exception: " + e);
-                    done = true;
-                    return;
-                }
-                if (!moved)
-                {
-                    stack.Pop();
-                    if (stack.Count == 0) done = true;
-                    continue;
-                }
-                if (top.Current is IEnumerator nested)
-                {
-                    stack.Push(nested);
-                    continue;
-                }
-                wait = top.Current;
-                waitFrame = Host.frame;
-                if (wait is WaitForSeconds w) until = Host.now + w.seconds;
-                return;
+                done = !routine.MoveNext();
             }
+            catch (Exception e)
+            {
+                Host.Log("Exception: " + e);
+                done = true;
+            }
+            if (done) return;
+            wait = routine.Current;
+            waitFrame = Host.frame;
+            if (wait is WaitForSeconds w) until = Host.now + w.seconds;
         }
     }
 }

@@ -12,10 +12,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         // An active root object with its RectTransform.
         public GameObject(string name)
         {
@@ -112,14 +108,6 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(c)) list.Add((T)(object)c);
             foreach (Transform child in rect.children)
                 child.gameObject.Collect(type, includeInactive, list);
-        }
-
-        // The first active object of that name.
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Host.objects)
-                if (go.name == name && go.activeInHierarchy) return go;
-            return null;
         }
     }
 }

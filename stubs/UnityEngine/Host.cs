@@ -29,14 +29,6 @@ namespace UnityEngine
         public static Action<string> Log { get; set; } = Console.WriteLine;
         public static List<string> Notifications { get; } = new List<string>();
         public static bool QuitRequested { get; internal set; }
-        public static SystemLanguage Language { get; set; } = SystemLanguage.English;
-        // EventSystem.IsPointerOverGameObject answers this (a touch over the UI).
-        public static bool PointerOverUI { get; set; }
-
-        public static float Now
-        {
-            get { return (float)now; }
-        }
 
         public static string DataPath
         {
@@ -180,8 +172,6 @@ namespace UnityEngine
             Input.mousePosition = Vector3.zero;
             Notifications.Clear();
             QuitRequested = false;
-            Language = SystemLanguage.English;
-            PointerOverUI = false;
             EventSystem.current = null;
             Camera.cached = null;
             PlayerPrefs.cache = null;
@@ -270,13 +260,30 @@ namespace UnityEngine
                 sceneNew.Add(c);
                 return;
             }
-            if (!c.go.activeInHierarchy) return;
-            c.awoken = true;
-            Call(c, "Awake");
-            if (c is Behaviour b && b.enabled && !c.destroyed && !c.enableCalled && c.go.activeInHierarchy)
+            if (c.go.activeInHierarchy) Wake(c);
+        }
+
+        // Awake once, then OnEnable if enabled and still active.
+        static void Wake(Component c)
+        {
+            if (!c.awoken)
+            {
+                c.awoken = true;
+                Call(c, "Awake");
+            }
+            if (c is Behaviour b && b.enabled && !c.enableCalled && !c.destroyed && c.go.activeInHierarchy)
             {
                 c.enableCalled = true;
                 Call(c, "OnEnable");
+            }
+        }
+
+        static void Disable(Component c)
+        {
+            if (c.enableCalled)
+            {
+                c.enableCalled = false;
+                Call(c, "OnDisable");
             }
         }
 
@@ -309,11 +316,8 @@ namespace UnityEngine
                 b.enableCalled = true;
                 Call(b, "OnEnable");
             }
-            else if (!b.enabled && b.enableCalled)
-            {
-                b.enableCalled = false;
-                Call(b, "OnDisable");
-            }
+            else if (!b.enabled)
+                Disable(b);
         }
 
         static void Activate(GameObject go)
@@ -322,17 +326,7 @@ namespace UnityEngine
             foreach (Component c in go.components.ToArray())
             {
                 if (!go.activeInHierarchy) return;
-                if (c.destroyed) continue;
-                if (!c.awoken)
-                {
-                    c.awoken = true;
-                    Call(c, "Awake");
-                }
-                if (c is Behaviour b && b.enabled && !c.enableCalled && !c.destroyed && go.activeInHierarchy)
-                {
-                    c.enableCalled = true;
-                    Call(c, "OnEnable");
-                }
+                if (!c.destroyed) Wake(c);
             }
             foreach (Transform child in go.transform.children.ToArray()) Activate(child.gameObject);
         }
@@ -341,11 +335,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.components.ToArray())
             {
-                if (c.enableCalled)
-                {
-                    c.enableCalled = false;
-                    Call(c, "OnDisable");
-                }
+                Disable(c);
                 if (c is MonoBehaviour mb) StopCoroutines(mb);
             }
             foreach (Transform child in go.transform.children.ToArray())
@@ -370,11 +360,7 @@ namespace UnityEngine
             else if (o is Component c)
             {
                 if (c is Transform) return;
-                if (c.enableCalled)
-                {
-                    c.enableCalled = false;
-                    Call(c, "OnDisable");
-                }
+                Disable(c);
                 if (c.awoken) Call(c, "OnDestroy");
                 c.destroyed = true;
                 c.go.components.Remove(c);
@@ -387,11 +373,7 @@ namespace UnityEngine
         static void Kill(GameObject go)
         {
             foreach (Component c in go.components.ToArray())
-                if (c.enableCalled)
-                {
-                    c.enableCalled = false;
-                    Call(c, "OnDisable");
-                }
+                Disable(c);
             foreach (Transform child in go.transform.children.ToArray()) Kill(child.gameObject);
             foreach (Component c in go.components.ToArray())
             {

@@ -98,13 +98,7 @@ namespace UnityEngine
 
         static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
         {
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                Object copy = (Object)original.MemberwiseClone();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            GameObject src = (GameObject)original;
             var map = new Dictionary<Object, Object>();
             GameObject root = CopyTree(src, map);
             foreach (var pair in map)

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Transform and RectTransform: parent/children, position = parent position + localPosition.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] Transform parentField;
         [NonSerialized] internal List<Transform> children = new List<Transform>();
@@ -43,25 +42,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        // A child by name, or a path "a/b".
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                Transform found = null;
-                foreach (Transform c in t.children)
-                    if (c.name == part)
-                    {
-                        found = c;
-                        break;
-                    }
-                if (found == null) return null;
-                t = found;
-            }
-            return t;
-        }
-
         public void SetParent(Transform newParent)
         {
             SetParent(newParent, true);
@@ -81,11 +61,6 @@ namespace UnityEngine
             if (parentField != null) parentField.children.Remove(this);
             parentField = newParent;
             if (newParent != null) newParent.children.Add(this);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToArray().GetEnumerator();
         }
     }
 
