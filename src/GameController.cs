@@ -356,7 +356,8 @@ public class GameController : Singleton<GameController> {
         }
         else
         {
-            CurrentGameState = GameState.EGS_Load;
+            // A failed read leaves no cloud data either, so Auth starts the opening.
+            isFromCloud = false;
         }
     }
     public void loadFromCloudYesAction()

@@ -53,28 +53,29 @@ public class TextPopUp : BasicUIController
     public void yesActionFunc()
     {
         // A null action is allowed, in which case the button only closes the popup when AutoClose
-        // is set.
-        if (yesAction != null)
-        {
-            yesAction();
-        }
-        // Without AutoClose the popup stays open after the callback, and the callback must close
-        // it.
+        // is set. AutoClose closes it before the callback, so a popup the callback shows stays
+        // open; without AutoClose the callback must close it.
+        Action action = yesAction;
         if (AutoClose)
         {
             CloseUI();
+        }
+        if (action != null)
+        {
+            action();
         }
     }
 
     public void noActionFunc()
     {
-        if (noAction != null)
-        {
-            noAction();
-        }
+        Action action = noAction;
         if (AutoClose)
         {
             CloseUI();
+        }
+        if (action != null)
+        {
+            action();
         }
     }
 

@@ -1131,8 +1131,8 @@ public class TileGround : MonoBehaviour
         int restFood = GetRestFoodOnGround();
         if (restFood < 0)
         {
-            // The method returns after the first monster, so only one monster is marked hungry per
-            // call, and the homeless check is skipped on that call.
+            // Every monster on the tile is checked. The method then returns, so the homeless check,
+            // which clears dying for a monster with a home, does not undo the hunger.
             foreach (MonsterData m in _TileGroundData._monsters)
             {
 
@@ -1152,10 +1152,8 @@ public class TileGround : MonoBehaviour
                     m._hungry = true;
                     m.SetDying(true);
                 }
-                
-                
-                return;
             }
+            return;
         }
         else
         {

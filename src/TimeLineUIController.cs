@@ -32,6 +32,7 @@ public class TimeLineUIController : BasicUIController, IPointerClickHandler
     private bool moveScrollview;
     private bool isSetLine;
     private float currentSize = 1f;
+    private Vector3 contentStartPosition;
 
     private List<DateTime> timeList = new List<DateTime>();
     private Dictionary<DateTime, TimeLineData> timeLineData = new Dictionary<DateTime, TimeLineData>();
@@ -72,6 +73,7 @@ public class TimeLineUIController : BasicUIController, IPointerClickHandler
         if(objectList == null)
         {
             objectList = new List<GameObject>();
+            contentStartPosition = scrollViewContent.transform.localPosition;
         }
         else
         {
@@ -81,7 +83,8 @@ public class TimeLineUIController : BasicUIController, IPointerClickHandler
                 DestroyObject(objectList[i]);
             }
             objectList.Clear();
-            
+            // The content scrolls back to where the first viewing started.
+            scrollViewContent.transform.localPosition = contentStartPosition;
         }
         
         //init data
@@ -100,6 +103,7 @@ public class TimeLineUIController : BasicUIController, IPointerClickHandler
 
         isSetLine = false;
         isReverse = false;
+        moveScrollview = false;
         endLine.GetComponent<Image>().fillAmount = 0f;
         endLine.GetComponent<TimeLineItem>().stopPlay();
 

@@ -280,4 +280,24 @@ public class IslandEventTests
         Assert.Equal(new[] { 6010, 6004, 6011, 6005 }.Select(Scene.Text), Nodes());
         Scene.NoErrors();
     }
+
+    [Fact]
+    public void ALongTimelineScrollsAndOpensAgainFromItsStartStandingStill()
+    {
+        Scene.Gameplay();
+        Scene.Player.setPauseUpdate(true);
+        var data = Singleton<TimeLineManager>.Instance.timeLineDic = new Dictionary<DateTime, TimeLineData>();
+        for (int i = 0; i < 30; i++)
+            data.Add(DateTime.Now.Date.AddMinutes(10 * i), new TimeLineData { icon = "I", textId = 6004 + i % 2, state = GameState.EGS_Gameplay });
+        Transform content = Scene.Ui<TimeLineUIController>(UITAG.Timeline).scrollViewContent.transform;
+        float start = content.localPosition.x;
+        Scene.Do("call UIManager UIManager.onClickTimeLineUI");
+        Scene.Run(6);
+        Assert.True(content.localPosition.x < start);
+        Scene.Do("tap Timeline");
+        Scene.Do("call UIManager UIManager.onClickTimeLineUI");
+        Scene.Run(0.2f);
+        Assert.Equal(start, content.localPosition.x);
+        Scene.NoErrors();
+    }
 }

@@ -249,6 +249,20 @@ public class StoreTests
     }
 
     [Fact]
+    public void AnAnswerThatAsksAgainLeavesTheNewQuestionOpenWithItsOwnAnswer()
+    {
+        Scene.Gameplay();
+        bool second = false;
+        PopUp.show("first", () => PopUp.show("second", () => second = true, null, true, false), null, true, false);
+        Yes();
+        Assert.True(PopUp.isOpened());
+        Assert.Equal("second", PopUp.content.text);
+        Yes();
+        Assert.True(second && !PopUp.isOpened());
+        Scene.NoErrors();
+    }
+
+    [Fact]
     public void LandContractsCostTwentyATileShownOnlyWhileTilesCarryTheEffect()
     {
         Scene.Gameplay();

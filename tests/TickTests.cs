@@ -143,7 +143,7 @@ public class TickTests
     }
 
     [Fact]
-    public void HungerMarksTheFirstCreatureALostHomeMarksAllAndTheDeadLeaveTheirTile()
+    public void HungerMarksEveryCreatureALostHomeMarksAllAndTheDeadLeaveTheirTile()
     {
         Begin();
         TileGround tile = Scene.Water(Scene.Tile(9, 5), 64);
@@ -151,18 +151,19 @@ public class TickTests
         tile._TileGroundData._Food = 3;                           // 3 - 1 - 4 < 0
         tile.MonsterUpdate();
         Assert.True(beetle._hungry && beetle._dying && beetle._DyingTickCount == 1);
-        Assert.False(fox._hungry || fox._dying);
+        Assert.True(fox._hungry && fox._dying);
         tile._TileGroundData._Food = 10;
         tile.MonsterUpdate();                                     // fed and at home: recovers
         Assert.False(beetle._hungry || beetle._dying || beetle._DyingTickCount != 0);
 
-        // the ape starves only when the tile's food is below its own
+        // the ape starves only when the tile's food is below its own; the creature after it still starves
         TileGround forest = Scene.Water(Scene.Tile(4, 4), 600);
         MonsterData ape = Put(forest, 49);
-        Put(forest, 1);
+        MonsterData other = Put(forest, 1);
         forest._TileGroundData._Food = 30;
         forest.MonsterUpdate();
         Assert.False(ape._dying);
+        Assert.True(other._hungry && other._dying);
 
         // home = any of the last four stages: rank 5 still has desert 3, rank 8 none
         Scene.Water(Scene.Tile(9, 5), 300);
