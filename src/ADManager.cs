@@ -89,10 +89,12 @@ public class ADManager : Singleton<ADManager>
 
 
         count++;
-        // This counter and the achievement check run on every call, whether or not an ad was
-        // played.
-        Singleton<Player>.Instance._playerData.AchievementCounter[15]++;
-        Singleton<Player>.Instance.achievementChecker(AchievementCounter.Trader);
+        // This counter and the achievement check run only when an ad was shown (warnCount reset).
+        if (warnCount == 0)
+        {
+            Singleton<Player>.Instance._playerData.AchievementCounter[15]++;
+            Singleton<Player>.Instance.achievementChecker(AchievementCounter.Trader);
+        }
     }
 
     void HandleShowResult(ShowResult result)

@@ -25,6 +25,7 @@ public class CloudManager : Singleton<CloudManager>
     private bool moveToScreen;
 
     private bool isTalking;
+    private Coroutine autoCloseTalk;
 
     private float SleepDurationTimer;
     private bool Sleeping;
@@ -221,7 +222,9 @@ public class CloudManager : Singleton<CloudManager>
     public void Talk(string content, float autocloseTimer)
     {
         Singleton<UIManager>.Instance.GetUIController<UICloudTalkDialog>(UITAG.CloudTalk).CloudTalk(content);
-        StartCoroutine(AutoCloseTalk(autocloseTimer));
+        if (autoCloseTalk != null)
+            StopCoroutine(autoCloseTalk);
+        autoCloseTalk = StartCoroutine(AutoCloseTalk(autocloseTimer));
         isTalking = true;
     }
 
@@ -231,13 +234,14 @@ public class CloudManager : Singleton<CloudManager>
         // The first coroutine shows the text after autoOpenTimer. The second closes it at
         // autoOpenTimer + autoCloseTimer.
         StartCoroutine(AutoCloseTalk(autoOpenTimer,content));
-        StartCoroutine(AutoCloseTalk(autoOpenTimer+autoCloseTimer));
+        if (autoCloseTalk != null)
+            StopCoroutine(autoCloseTalk);
+        autoCloseTalk = StartCoroutine(AutoCloseTalk(autoOpenTimer+autoCloseTimer));
         isTalking = true;
     }
 
     /// <summary>
-    /// Earlier timers keep running after a newer Talk, so whichever expires first closes the text
-    /// on screen.
+    /// A newer timed Talk stops the close timer of the one before, so each text keeps its own time.
     /// </summary>
     IEnumerator AutoCloseTalk(float delay)
     {

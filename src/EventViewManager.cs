@@ -325,24 +325,26 @@ public class EventViewManager : Singleton<EventViewManager>
                 tilepos.z = 100;
                 LakeTile = tile;
                 LakeMonsterShadow.transform.position = tilepos;
+                // A shadow already shown keeps the spin it has.
+                if (!LakeMonsterShadow.activeSelf)
+                    StartCoroutine(LakeMonsterMove());
                 LakeMonsterShadow.SetActive(true);
-
-                StartCoroutine(LakeMonsterMove());
 
                 return;
             }
  
             tile = Singleton<Player>.Instance.GetTileByCoordinate(9, 7);
             if (tile._TileGroundData._CurrentGroundType == GroundType.EGT_Lake &&
-                tile.GetRestFoodOnGround() > monsterData.Food)
+                tile.GetRestFoodOnGround() >= monsterData.Food)
             {
                 Vector3 tilepos = tile.transform.position;
                 tilepos.z = 100;
                 LakeTile = tile;
                 LakeMonsterShadow.transform.position = tilepos;
+                // A shadow already shown keeps the spin it has.
+                if (!LakeMonsterShadow.activeSelf)
+                    StartCoroutine(LakeMonsterMove());
                 LakeMonsterShadow.SetActive(true);
-
-                StartCoroutine(LakeMonsterMove());
 
                 return;
             }            
@@ -426,7 +428,7 @@ public class EventViewManager : Singleton<EventViewManager>
     #region Tour Grioup
     private void CreateTourGroupPeople()
     {
-        // Spawns a batch of five people at once around the tour group tile. Each person wanders
+        // Tops the group up to five people at once around the tour group tile. Each person wanders
         // around the centre of a tile within 2 of that tile.
         if(_TourGroupPeople.Count < 5)
         { 
@@ -440,7 +442,7 @@ public class EventViewManager : Singleton<EventViewManager>
             // on.
             _TourGroupSoundNode.SetActive(Singleton<Player>.Instance._playerData.isSEOn);
 
-            for (int i = 0; i < 5; i++)
+            for (int i = _TourGroupPeople.Count; i < 5; i++)
             {
                 GameObject human = null;
                 if (Random.value > 0.5f)
@@ -458,7 +460,7 @@ public class EventViewManager : Singleton<EventViewManager>
                         gameObject.transform);
                 }
 
-                int index = Random.Range(0, neartiles.Count - 1);
+                int index = Random.Range(0, neartiles.Count);
                 Role role = human.GetComponent<Role>();
                 Vector2 center = new Vector2(neartiles[index].transform.position.x, neartiles[index].transform.position.y);
                 role.SetAroundCenter(center);
@@ -498,7 +500,7 @@ public class EventViewManager : Singleton<EventViewManager>
             }
 
             _TourGroupPeople.Add(human);
-            int index = Random.Range(0, neartiles.Count - 1);
+            int index = Random.Range(0, neartiles.Count);
             Role role = human.GetComponent<Role>();
             Vector2 center = new Vector2(neartiles[index].transform.position.x, neartiles[index].transform.position.y);
             role.SetAroundCenter(center);
@@ -972,7 +974,7 @@ public class EventViewManager : Singleton<EventViewManager>
         while (fireList.Count > 0)
         {
             // Fires are removed in random order, one every 0.1 seconds.
-            GameObject fire = fireList[Random.Range(0, fireList.Count - 1)];
+            GameObject fire = fireList[Random.Range(0, fireList.Count)];
             fireList.Remove(fire);
             GameObject.Destroy(fire);
 

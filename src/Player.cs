@@ -901,12 +901,12 @@ public class Player : Singleton<Player>
 			if (GameController.Instance.CurrentGameState == GameState.EGS_Gameplay)
 			{
 				// On resume, elapsed real time is credited the same way as in LoadRecord, capped
-				// at 24 hours but with no guard against a negative gap.
+				// at 24 hours; a negative gap adds nothing.
 				TimeSpan span = DateTime.Now - _playerData.GameTime;
 				if (span.TotalSeconds >= 24 * 3600) {
 					_playerData.GameUpdateTimer += 24 * 3600;
 				}
-				else {
+				else if (span.TotalSeconds > 0) {
 					_playerData.GameUpdateTimer += (float)span.TotalSeconds;
 				}
 

@@ -105,7 +105,6 @@ public partial class SimulationManager : Singleton<SimulationManager>
             default:
                 while (IsEnergeEnough())
                 {
-                    Singleton<ParameterFacade>.Instance.RainByCoordinate(focusX, focusY);
                     //取得一組「有效」的亂數座標
                     do
                     {
@@ -115,6 +114,7 @@ public partial class SimulationManager : Singleton<SimulationManager>
                         focusY = Random.Range(0, 11);
                     }
                     while (!Singleton<ParameterFacade>.Instance.IsTileValid(focusX, focusY));
+                    Singleton<ParameterFacade>.Instance.RainByCoordinate(focusX, focusY);
                 }
                 break;
         }

@@ -89,7 +89,7 @@ public class SimulationUIEvents : MonoBehaviour {
     {
         int i = 0;
         // i ends one past the matching clip, so musics[i] is the next clip. If nothing matches or
-        // the last clip is playing, i equals Count and playback wraps to the first clip.
+        // the last clip is playing, i equals Count and playback wraps to the first clip, index 0.
         foreach(AudioClip clip in musics)
         {
             ++i;
@@ -100,6 +100,7 @@ public class SimulationUIEvents : MonoBehaviour {
         }
         if(i == musics.Count)
         {
+            i = 0;
             audioSource.clip = musics[0];
         }
         else
@@ -109,7 +110,7 @@ public class SimulationUIEvents : MonoBehaviour {
 
         audioSource.loop = true;
         audioSource.Play();
-        // The label shows i, which is the index of the clip after the one that was playing.
+        // The label shows i, the index of the clip now playing.
         musicButton.GetComponentInChildren<Text>().text = "Current:"+i;
     }
 }

@@ -44,8 +44,8 @@ public class TimeLineNodeItem : MonoBehaviour
         icon.transform.localPosition = new Vector3(icon.transform.localPosition.x, icon.transform.localPosition.y - iconOldDelta_Y - this.gameObject.GetComponent<RectTransform>().sizeDelta.y);
         text.transform.localPosition = new Vector3(text.transform.localPosition.x, text.transform.localPosition.y - textOldDelta_Y - this.gameObject.GetComponent<RectTransform>().sizeDelta.y);
         line.transform.localPosition = new Vector3(line.transform.localPosition.x, lineNewPos_Y);
-        // Raw quaternion fields, not Euler angles; the z of 180 is assigned as given.
-        line.transform.localRotation = new Quaternion(line.transform.localRotation.x, line.transform.localRotation.y, 180f, line.transform.localRotation.w);
+        // Turns the line half a turn around z.
+        line.transform.localRotation = Quaternion.Euler(0f, 0f, 180f);
     }
    
 }

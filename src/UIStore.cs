@@ -321,11 +321,11 @@ public class UIStore : BasicUIController
         // so a 4.9 s stay logs 4.
         if (Diamondpageview.gameObject.activeSelf) 
         {
-            Singleton<AnalyticsManager>.Instance.LogTimingEvent( AnalyticsEventCategory.FieldGuide.ToString() , (long)_StayTimer , "InShop" , "Gem");
+            Singleton<AnalyticsManager>.Instance.LogTimingEvent( AnalyticsEventCategory.Shop.ToString() , (long)_StayTimer , "InShop" , "Gem");
         }
         else
         {
-            Singleton<AnalyticsManager>.Instance.LogTimingEvent( AnalyticsEventCategory.FieldGuide.ToString() , (long)_StayTimer , "InShop" , "Item");
+            Singleton<AnalyticsManager>.Instance.LogTimingEvent( AnalyticsEventCategory.Shop.ToString() , (long)_StayTimer , "InShop" , "Item");
         }
 
         CloseUI();

@@ -204,7 +204,7 @@ public class SettingsTests
 
         Call("SimulationUIEvents SimulationUIEvents.onChangeMusic");
         SimulationUIEvents tools = Object.FindObjectOfType<SimulationUIEvents>();
-        Assert.Equal("Music1 Current:2", tools.audioSource.clip.name + " " + tools.musicButton.GetComponentInChildren<Text>().text);
+        Assert.Equal("Music1 Current:0", tools.audioSource.clip.name + " " + tools.musicButton.GetComponentInChildren<Text>().text);
         Scene.NoErrors();
     }
 

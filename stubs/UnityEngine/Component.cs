@@ -90,6 +90,11 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.done = true;
+        }
     }
 
     public class YieldInstruction
