@@ -445,6 +445,8 @@ public class EventManager {
         TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y);
         List<MonsterView> list = Singleton<MonsterViewManager>.Instance.MonsterOnArea(new Vector2(tile.transform.position.x, tile.transform.position.y), 4f);
         foreach(MonsterView m in list) {
+            // Creatures already killed with their ground above were counted there.
+            if (m._monsterData.isDead()) continue;
             m._monsterData.Die();
             Singleton<Player>.Instance._playerData.AchievementCounter[(int)AchievementCounter.The_Executioner]++;
             Singleton<Player>.Instance.achievementChecker(AchievementCounter.The_Executioner);

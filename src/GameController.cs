@@ -299,7 +299,8 @@ public class GameController : Singleton<GameController> {
                 loadFromCloudYesAction,
                 loadFromCloudNoAction,
                 true,//Yes
-                false//Force
+                false,//Force
+                false//No background close: only Yes or No ends the Auth wait
             );
         }
         else

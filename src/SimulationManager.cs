@@ -58,6 +58,12 @@ public partial class SimulationManager : Singleton<SimulationManager>
 
     void GameUpdate(SimulationManager.Strategy strategy)
     {
+        // The focus starts off the map at (-1,-1); each strategy starts from a random valid tile.
+        while (!Singleton<ParameterFacade>.Instance.IsTileValid(focusX, focusY))
+        {
+            focusX = Random.Range(0, 17);
+            focusY = Random.Range(0, 11);
+        }
         // Branches on the selectedStrategy field, which CheckRecipe sets.
         switch (selectedStrategy)
         {
@@ -105,6 +111,7 @@ public partial class SimulationManager : Singleton<SimulationManager>
             default:
                 while (IsEnergeEnough())
                 {
+                    Singleton<ParameterFacade>.Instance.RainByCoordinate(focusX, focusY);
                     //取得一組「有效」的亂數座標
                     do
                     {
@@ -114,7 +121,6 @@ public partial class SimulationManager : Singleton<SimulationManager>
                         focusY = Random.Range(0, 11);
                     }
                     while (!Singleton<ParameterFacade>.Instance.IsTileValid(focusX, focusY));
-                    Singleton<ParameterFacade>.Instance.RainByCoordinate(focusX, focusY);
                 }
                 break;
         }

@@ -185,20 +185,22 @@ public class SettingsTests
         Scene.Run(7);
         Assert.True(Scene.Data.GameUpdateTimer < 1.5f);
 
-        // Each recipe's strategy spends the tick's energy on rain (AllRandom first sets the focus).
+        // Each recipe's strategy spends the tick's energy on rain, the first one from a random tile.
         Call("SimulationUIEvents SimulationUIEvents.resetStrategyOption");
         Call("toggleIsSimulate Toggle.set_isOn true");
         Call("SimulationUIEvents SimulationUIEvents.onIsSimulateButtonToggled");
-        Singleton<SimulationManager>.Instance.simprop.recipe[0].water_inc_const_river = 7;
-        for (int recipe = 0; recipe <= 4; recipe++)
+        Singleton<SimulationManager>.Instance.simprop.recipe[1].water_inc_const_river = 7;
+        for (int recipe = 1; recipe <= 5; recipe++)
         {
-            if (recipe == 4) // every tile at its top: each rain is refused, the tick still ends
+            if (recipe == 5) // every tile at its top: each rain is refused, the tick still ends
                 Tiles.ForEach(t => t._TileGroundData._Water = 2499);
             Call("dropDown Dropdown.set_value " + recipe % 4);
             Call("SimulationUIEvents SimulationUIEvents.onSelectSimulateStrategy " + recipe % 4);
             Scene.Data.Energy = 2000;
+            int water = Tiles.Sum(t => t._TileGroundData._Water);
             Scene.Run(1.6f);
             Assert.InRange(Scene.Data.Energy, 0, 110);
+            Assert.True(recipe == 5 || Tiles.Sum(t => t._TileGroundData._Water) > water);
         }
         Assert.Equal(7, Singleton<GlobalDefine>.Instance.WaterConsumeSubtractionRiverEffect);
 

@@ -15,6 +15,8 @@ public class StartTests
         Assert.Equal(GameState.EGS_Auth, Scene.Game.CurrentGameState);
         Assert.True(Social.localUser.authenticated);
         Assert.True(Scene.Ui<TextPopUp>(UITAG.TextPopUp).isOpened());
+        Scene.Do("call TextPopUp TextPopUp.OnClickBackground");
+        Assert.True(Scene.Ui<TextPopUp>(UITAG.TextPopUp).isOpened());
 
         Scene.Do("call TextPopUp TextPopUp.noActionFunc");
         Scene.Run(0.5f);

@@ -140,6 +140,7 @@ public class StoreTests
         Assert.Equal(0, Scene.Tile(15, 3)._TileGroundData._Water);
         Assert.True(Scene.Tile(15, 3).HasEffect(TileGroundEffectType.Fire));
         Assert.True(creature._monsterData.isDead());
+        Assert.Equal(1, Data.AchievementCounter[(int)AchievementCounter.The_Executioner]);
         Scene.Run(10);
         Assert.Null(Scene.Player._EventManager.GetEventData(IslandEventType.Hotel));
         Assert.False(Exists("Hotel(Clone)"));
