@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The console (DESIGN.md 2.3): builds the scene, then runs one typed command a line until quit,
+/// The console: builds the scene, then runs one typed command a line until quit,
 /// the end of the input or the game quitting. Debug.Log lines print as they come.
 /// </summary>
 public static class Program

@@ -7,9 +7,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Creates what the game's scene holds (DESIGN.md section 4), by name, from the tables in a data
+/// Creates what the game's scene holds, by name, from the tables in a data
 /// folder: managers, the island's tiles, the screens under UIManager, prefabs under the inactive
-/// "Prefabs" root, tappable objects with their ClickEvents and the animator states the jobs need.
+/// "Prefabs" root, tappable objects with their ClickEvents and the animator states the game needs.
 /// Host.EndScene then fills the other serialized fields with placeholders and wakes everything.
 /// </summary>
 public static class SceneBuilder

@@ -396,7 +396,7 @@ namespace UnityEngine
             }
         }
 
-        // DESIGN 2.1: null serialized fields of a scene component get a child object, a blank asset or an empty list.
+        // Null serialized fields of a scene component get a child object, a blank asset or an empty list.
         static void Fill(Component c, int depth, Dictionary<Component, int> depths)
         {
             for (Type t = c.GetType(); t.Assembly != typeof(Host).Assembly; t = t.BaseType)
