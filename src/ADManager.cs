@@ -92,7 +92,7 @@ public class ADManager : Singleton<ADManager>
         // This counter and the achievement check run only when an ad was shown (warnCount reset).
         if (warnCount == 0)
         {
-            Singleton<Player>.Instance._playerData.AchievementCounter[15]++;
+            Singleton<Player>.Instance._playerData.AchievementCounter[(int)AchievementCounter.Trader]++;
             Singleton<Player>.Instance.achievementChecker(AchievementCounter.Trader);
         }
     }

@@ -106,12 +106,12 @@ public class AudioManager : Singleton<AudioManager>
             int CoorX = (int)(Camera.main.transform.position.x / 1.49f);
             int CoorY = (int)(Camera.main.transform.position.y / 1.71f);
 
-            var tgd = Player.Instance.GetTileByCoordinate(CoorX, CoorY);
+            var tile = Player.Instance.GetTileByCoordinate(CoorX, CoorY);
             // With no tile found, rank stays 0 and layer 1 is chosen.
             int rank = 0;
-            if (tgd != null)
+            if (tile != null)
             {
-                rank = tgd._CurrentWaterRank;
+                rank = tile._CurrentWaterRank;
             }
 
             // Ranks up to 4 map to layer 1, 5–6 to 2, 7–10 to 3, and above 20 to 8. If there are

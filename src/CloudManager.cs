@@ -15,7 +15,7 @@ public class CloudManager : Singleton<CloudManager>
     private Vector3 BeginPosition;
 
     private float DurationTime;
-    private float deltatime;
+    private float moveElapsed;
     private bool Moving;
 
     private Vector3 WiggleOffset;
@@ -61,13 +61,13 @@ public class CloudManager : Singleton<CloudManager>
 
         if (Moving)
         {
-            deltatime += Time.deltaTime;
+            moveElapsed += Time.deltaTime;
             // Quadratic Bézier with ThirdPosition as the control point. At t = 0.5 the position is
             // 0.25 Begin + 0.5 Third + 0.25 Target.
-            float t = deltatime / DurationTime;
+            float t = moveElapsed / DurationTime;
             CloudObject.gameObject.transform.position = BeginPosition * (1 - t) * (1 - t) + ThirdPosition * (1 - t) * t * 2f + TargetPosition * t * t;
 
-            if (DurationTime < deltatime)
+            if (DurationTime < moveElapsed)
             {
                 Moving = false;
             }
@@ -197,7 +197,7 @@ public class CloudManager : Singleton<CloudManager>
         }
 
         DurationTime = duration;
-        deltatime = 0f;
+        moveElapsed = 0f;
         Moving = true;
     }
 
@@ -233,7 +233,7 @@ public class CloudManager : Singleton<CloudManager>
     {
         // The first coroutine shows the text after autoOpenTimer. The second closes it at
         // autoOpenTimer + autoCloseTimer.
-        StartCoroutine(AutoCloseTalk(autoOpenTimer,content));
+        StartCoroutine(AutoOpenTalk(autoOpenTimer,content));
         if (autoCloseTalk != null)
             StopCoroutine(autoCloseTalk);
         autoCloseTalk = StartCoroutine(AutoCloseTalk(autoOpenTimer+autoCloseTimer));
@@ -248,7 +248,7 @@ public class CloudManager : Singleton<CloudManager>
         yield return new WaitForSeconds(delay);
         EndTalk();
     }
-    IEnumerator AutoCloseTalk(float delayOpen, string content)
+    IEnumerator AutoOpenTalk(float delayOpen, string content)
     {
         yield return new WaitForSeconds(delayOpen);
         Singleton<UIManager>.Instance.GetUIController<UICloudTalkDialog>(UITAG.CloudTalk).CloudTalk(content);
@@ -300,13 +300,13 @@ public class CloudManager : Singleton<CloudManager>
                 else
                 {
                     //从文本表获取对应文本表达
-                    int tipsID = tipsIndex + 7000;
+                    int tipsID = tipsIndex + Singleton<GlobalDefine>.Instance.cloudTipsStart;
                     Talk(Singleton<TableManager>.Instance._LocalizationTextTable[tipsID].textDic[Player.Instance._CurrentLanguage], 4f);
                 }
 
                 // The counter is raised before the check so this click already counts toward
                 // Loner.
-                Singleton<Player>.Instance._playerData.AchievementCounter[9]++;
+                Singleton<Player>.Instance._playerData.AchievementCounter[(int)AchievementCounter.Loner]++;
                 Singleton<Player>.Instance.achievementChecker(AchievementCounter.Loner);
                 Singleton<AnalyticsManager>.Instance.LogEvent(AnalyticsEventCategory.Map, "ClickCloud", string.Empty, 0);
             }
@@ -391,7 +391,7 @@ public class CloudManager : Singleton<CloudManager>
     {
         if (Singleton<GameController>.Instance.CurrentGameState != GameState.EGS_Newbie && Random.value > 0.6f)
         {
-            List<TileGround> topTiles = new List<TileGround>();
+            List<TileGround> visibleTiles = new List<TileGround>();
             // A tile counts if any child sprite, including inactive ones, is visible to some
             // camera.
             foreach (var tile in Player.Instance.GetAllTileGround())
@@ -402,32 +402,32 @@ public class CloudManager : Singleton<CloudManager>
                 {
                     if (renderies != null && renderies.Length > 0 && renderies[i].isVisible)
                     {
-                        topTiles.Add(tile);
+                        visibleTiles.Add(tile);
                         break;
                     }
                 }
             }
 
-            if (topTiles.Count <= 0)
+            if (visibleTiles.Count <= 0)
             {
                 return;
             }
             System.Random rd = new System.Random();
-            int tipsIndex = rd.Next(0, topTiles.Count);
+            int tileIndex = rd.Next(0, visibleTiles.Count);
             int tipsID = 0;
             // Only tiles below top water rank get a line. If a top-rank tile is picked, nothing is
             // said and no other tile is tried.
-            if (!topTiles[tipsIndex].IsTopWaterRank())
+            if (!visibleTiles[tileIndex].IsTopWaterRank())
             {
                 tipsID = 2064;
-                if (topTiles[tipsIndex]._CurrentWaterRank < 8 && Random.value > 0.5)
+                if (visibleTiles[tileIndex]._CurrentWaterRank < 8 && Random.value > 0.5)
                 {
                     tipsID = 2065;
                 }
             }
             if (tipsID != 0)
             {
-                Vector3 targetPos = new Vector3(topTiles[tipsIndex].transform.position.x, topTiles[tipsIndex].transform.position.y, -10);
+                Vector3 targetPos = new Vector3(visibleTiles[tileIndex].transform.position.x, visibleTiles[tileIndex].transform.position.y, -10);
                 MoveTo(targetPos, 2f, false);
                 Talk(Singleton<TableManager>.Instance._LocalizationTextTable[tipsID].textDic[Player.Instance._CurrentLanguage], 4f);
             }

@@ -44,8 +44,7 @@ public class DemoControl : MonoBehaviour
             tile._TileGroundData._Toxic = 0;
             // Gives each tile its own area: (3, 12) becomes 3012. Tags stay distinct only while Y
             // is between 0 and 999.
-            int nAreaTag = tile._CoorX * 1000 + tile._CoorY;
-            tile._TileGroundData._AreaTag = nAreaTag;
+            tile._TileGroundData._AreaTag = tile._CoorX * 1000 + tile._CoorY;
             tile.SetGroundWaterDirty();
             tile.SetGroundFoodDirty();
         }
@@ -73,7 +72,7 @@ public class DemoControl : MonoBehaviour
         foreach (var tile in Player.Instance.GetAllTileGround())
         {
             // The int overload excludes the maximum, so values run from 0 to 2499.
-            tile._TileGroundData._Water = Random.Range(0, 2500);
+            tile._TileGroundData._Water = Random.Range(0, Singleton<GlobalDefine>.Instance.MaxWater);
             tile.SetGroundWaterDirty();
         }
         Player.Instance._EventManager.isEventEnable = true;

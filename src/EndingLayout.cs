@@ -44,7 +44,7 @@ public class EndingLayout : BasicUIController
     /// </summary>
     public void OnClean()
     {
-        Player.Instance._playerData.AchievementCounter[24]++;
+        Player.Instance._playerData.AchievementCounter[(int)AchievementCounter.The_Origin]++;
         Player.Instance.achievementChecker(AchievementCounter.The_Origin);
         Singleton<AnalyticsManager>.Instance.LogEvent(AnalyticsEventCategory.Ending, "Ending", "Clean", 0);
         foreach (var eventdata in Player.Instance._EventManager._EventDataList)
@@ -63,7 +63,7 @@ public class EndingLayout : BasicUIController
         // Called after all toxic values are zeroed so the rebuilt effect sees the cleared land.
         ToxicEffectControl.Instance.SetToxicEffectDirty();
 
-        var monsters = Player.Instance.GetMonsterDataByID(49);
+        var monsters = Player.Instance.GetMonsterDataByID(EventManager.APE_ID);
         for (int i = 0; i < monsters.Count; i++)
         {
             monsters[i].Die();
@@ -83,7 +83,7 @@ public class EndingLayout : BasicUIController
 
     public void OnCancel()
     {
-        Player.Instance._playerData.AchievementCounter[24]++;
+        Player.Instance._playerData.AchievementCounter[(int)AchievementCounter.The_Origin]++;
         Player.Instance.achievementChecker(AchievementCounter.The_Origin);
         Singleton<AnalyticsManager>.Instance.LogEvent(AnalyticsEventCategory.Ending, "Ending", "Cancel", 0);
         Player.Instance._playerData.IsEnd = true;

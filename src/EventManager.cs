@@ -92,8 +92,8 @@ public class EventManager {
                                 Singleton<AnalyticsManager>.Instance.LogEvent(AnalyticsEventCategory.Shop, "AfterMeteorite", "Tourgroup", 0);
                             }
                         }
-                        foreach (TileGround group in Singleton<Player>.Instance.GetTileAreaByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y, 2)) {
-                            group.RemoveEffect(TileGroundEffectType.Fire);
+                        foreach (TileGround ground in Singleton<Player>.Instance.GetTileAreaByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y, 2)) {
+                            ground.RemoveEffect(TileGroundEffectType.Fire);
                         }
                        
                     }
@@ -107,8 +107,8 @@ public class EventManager {
                     TileGround tileGround = Singleton<Player>.Instance.GetTileByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y);
                     if (!tileGround.HasMonster(APE_ID)) {
                         eventData._Expired = true;
-                        List<TileGround> nearPlane = tileGround.GetNearGrounds();                      
-                        foreach (TileGround ground in nearPlane) {
+                        List<TileGround> nearGrounds = tileGround.GetNearGrounds();                      
+                        foreach (TileGround ground in nearGrounds) {
                             ground.RemoveEffect(TileGroundEffectType.Ape);
                         }
                         tileGround.RemoveEffect(TileGroundEffectType.Ape);
@@ -313,9 +313,9 @@ public class EventManager {
     /// distances pile more toxicity on the inner tiles.
     /// </summary>
     void SpreadTourGroupPostion(int x,int y,int distance) {
-        List<TileGround> groups = Singleton<Player>.Instance.GetTileAreaByCoordinate(x, y, distance);
-        foreach (var group in groups) {
-            group._TileGroundData._Toxic ++;
+        List<TileGround> grounds = Singleton<Player>.Instance.GetTileAreaByCoordinate(x, y, distance);
+        foreach (var ground in grounds) {
+            ground._TileGroundData._Toxic ++;
             Singleton<ToxicEffectControl>.Instance.SetToxicEffectDirty();
         }
     }
@@ -438,9 +438,9 @@ public class EventManager {
         eventData.Coordinate_x = x;
         eventData.Coordinate_y = y;
         _EventDataList.Add(eventData);
-        foreach (TileGround group in Singleton<Player>.Instance.GetTileAreaByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y, 2)) {
-            group.DestroyGround();
-            group.AddEffect(TileGroundEffectType.Fire);
+        foreach (TileGround ground in Singleton<Player>.Instance.GetTileAreaByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y, 2)) {
+            ground.DestroyGround();
+            ground.AddEffect(TileGroundEffectType.Fire);
         }
         TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y);
         List<MonsterView> list = Singleton<MonsterViewManager>.Instance.MonsterOnArea(new Vector2(tile.transform.position.x, tile.transform.position.y), 4f);
@@ -512,8 +512,8 @@ public class EventManager {
         MonsterData monsterData = MonsterData.CreateWithID(APE_ID, coorTileGround);
         coorTileGround._TileGroundData._monsters.Add(monsterData);
 
-        foreach (TileGround top in Singleton<Player>.Instance.GetTileAreaByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y, 1)) {
-            top.AddEffect(TileGroundEffectType.Ape);
+        foreach (TileGround ground in Singleton<Player>.Instance.GetTileAreaByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y, 1)) {
+            ground.AddEffect(TileGroundEffectType.Ape);
         }
         coorTileGround.AddEffect(TileGroundEffectType.Ape);
         //force refresh

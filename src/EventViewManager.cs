@@ -516,8 +516,7 @@ public class EventViewManager : Singleton<EventViewManager>
     {
         for(int i = 0; i < _TourGroupPeople.Count; i++)
         {
-            GameObject human = _TourGroupPeople[i];
-            Destroy(human);
+            Destroy(_TourGroupPeople[i]);
         }
         _TourGroupPeople.Clear();
 
@@ -798,9 +797,9 @@ public class EventViewManager : Singleton<EventViewManager>
 
         if (Singleton<Player>.Instance._EventManager.isHotelReady())
         {
-            EventData tourdata = Singleton<Player>.Instance._EventManager.AddHotelEvent();
+            EventData eventData = Singleton<Player>.Instance._EventManager.AddHotelEvent();
 
-            TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(tourdata.Coordinate_x, tourdata.Coordinate_y);
+            TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y);
 
             CreateHotel(tile.gameObject);
 
@@ -828,9 +827,9 @@ public class EventViewManager : Singleton<EventViewManager>
 
         if (Singleton<Player>.Instance._EventManager.isApeReady())
         {
-            EventData tourdata = Singleton<Player>.Instance._EventManager.AddApeEvent();
+            EventData eventData = Singleton<Player>.Instance._EventManager.AddApeEvent();
 
-            TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(tourdata.Coordinate_x, tourdata.Coordinate_y);
+            TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y);
             
             _camera.CameraFocus(tile.gameObject, 3.4f, 2.0f);
             Singleton<TimeLineManager>.Instance.add(System.DateTime.Now, TimeLineEvent.ApeEvent, string.Empty);
@@ -851,9 +850,9 @@ public class EventViewManager : Singleton<EventViewManager>
     {
         if (Singleton<Player>.Instance._EventManager.isNatureReserveReady())
         {
-            EventData tourdata = Singleton<Player>.Instance._EventManager.AddNatureReserveEvent();
+            EventData eventData = Singleton<Player>.Instance._EventManager.AddNatureReserveEvent();
 
-            TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(tourdata.Coordinate_x, tourdata.Coordinate_y);
+            TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y);
             
             _camera.CameraFocus(tile.gameObject, 3.7f, 2.0f);
 
@@ -874,9 +873,9 @@ public class EventViewManager : Singleton<EventViewManager>
     {
         if (Singleton<Player>.Instance._EventManager.isLakeExperimentReady())
         {
-            EventData tourdata = Singleton<Player>.Instance._EventManager.AddLakeExperimentEvent();
+            EventData eventData = Singleton<Player>.Instance._EventManager.AddLakeExperimentEvent();
 
-            TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(tourdata.Coordinate_x, tourdata.Coordinate_y);
+            TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y);
             
             _camera.CameraFocus(tile.gameObject, 3.7f, 2.0f);
 
@@ -896,9 +895,9 @@ public class EventViewManager : Singleton<EventViewManager>
     {
         if (Singleton<Player>.Instance._EventManager.isMonsterHunterReady())
         {
-            EventData tourdata = Singleton<Player>.Instance._EventManager.AddMonsterHunterEvent();
+            EventData eventData = Singleton<Player>.Instance._EventManager.AddMonsterHunterEvent();
 
-            TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(tourdata.Coordinate_x, tourdata.Coordinate_y);
+            TileGround tile = Singleton<Player>.Instance.GetTileByCoordinate(eventData.Coordinate_x, eventData.Coordinate_y);
 
             if(tile)
                 _camera.CameraFocus(tile.gameObject, 3.7f, 2.0f);

@@ -10,7 +10,7 @@ public class GainEffectIcon : MonoBehaviour
     private Vector3 ThirdPosition;
     private Vector3 BeginPosition;
     private float DurationTime = 0;
-    private float deltatime = 0f;
+    private float elapsedTime = 0f;
     private bool start = false;
 
 	// Use this for initialization
@@ -23,9 +23,9 @@ public class GainEffectIcon : MonoBehaviour
 	void Update ()
     {
 		if (start) {
-			deltatime += Time.deltaTime;
+			elapsedTime += Time.deltaTime;
 			// Progress runs 0 to 1 over DurationTime; e.g. 1.0s into a 2.0s flight gives 0.5.
-			float progress = deltatime/DurationTime;
+			float progress = elapsedTime/DurationTime;
 
 			// Quadratic Bezier: at progress 0.5 the weights are 0.25, 0.5, 0.25 for begin, control
 			// and target.
@@ -35,7 +35,7 @@ public class GainEffectIcon : MonoBehaviour
 			
 			// Destroys only after progress passes 1, so the last frame can slightly overshoot the
 			// target.
-			if (DurationTime < deltatime) {
+			if (DurationTime < elapsedTime) {
 				GameObject.Destroy(gameObject);
 			}
 		}

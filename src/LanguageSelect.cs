@@ -37,12 +37,11 @@ public class LanguageSelect : BasicUIController
 
         for (int i =0; i < names.Length; i++)
         {
-            string name = names[i];
-            GameObject tmp = GameObject.Instantiate(langItem);
-            tmp.transform.SetParent(grid.transform);
-            tmp.transform.localScale = Vector3.one;
+            GameObject row = GameObject.Instantiate(langItem);
+            row.transform.SetParent(grid.transform);
+            row.transform.localScale = Vector3.one;
 
-            switch (name)
+            switch (names[i])
             {
                 case "Chinese":
                     text = "繁體中文";
@@ -67,14 +66,14 @@ public class LanguageSelect : BasicUIController
             }
 
 
-            tmp.GetComponent<LanguageItem>().init(text, setting,i);
-            objectList.Add(tmp);
+            row.GetComponent<LanguageItem>().init(text, setting,i);
+            objectList.Add(row);
 
             // The row whose language matches the saved one becomes the initial selection for the
             // dot.
             if(Player.Instance._playerData.currentLanguage == setting)
             {
-                currentSelect = tmp;
+                currentSelect = row;
             }
         }
 

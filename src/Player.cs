@@ -367,8 +367,6 @@ public class Player : Singleton<Player>
 	/// </summary>
 	private void GroundUpdate()
 	{
-		GlobalDefine globalDefine = GlobalDefine.Instance;
-        
 		foreach (TileGround ground in GetAllTileGround()) {
 			
 			if (ground) {
@@ -466,10 +464,10 @@ public class Player : Singleton<Player>
 					_playerData.NextMonsterData = monsterData;
 					// The wait grows with the population, using integer division. With 25
 					// creatures: 600*1 + 300*5 + 40*27 = 3180 ticks.
-					int g1 = 600 * Mathf.FloorToInt (monsterAllData.Count / 20);
-					int g2 = 300 * Mathf.FloorToInt (monsterAllData.Count / 5);
-					int g3 = 40 * (monsterAllData.Count + 2);
-					int tick = g1 + g2 + g3;
+					int waitPer20Creatures = 600 * Mathf.FloorToInt (monsterAllData.Count / 20);
+					int waitPer5Creatures = 300 * Mathf.FloorToInt (monsterAllData.Count / 5);
+					int waitPerCreature = 40 * (monsterAllData.Count + 2);
+					int tick = waitPer20Creatures + waitPer5Creatures + waitPerCreature;
 					_playerData.NextMonsterTick = tick;
 				}
 			}
@@ -882,7 +880,7 @@ public class Player : Singleton<Player>
 				_playerData.hintRecord.Add (AnnounceKey);
 
 				if (achievementData.Target[1] != 0) {
-					((PlayGamesPlatform)PlayGamesPlatform.Instance).IncrementAchievement (GlobalDefine.Instance.GetAchievementID (data), 1, OnUpdateAchievementCallback);
+					PlayGamesPlatform.Instance.IncrementAchievement (GlobalDefine.Instance.GetAchievementID (data), 1, OnUpdateAchievementCallback);
 				}
 			}
 		}

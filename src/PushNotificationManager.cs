@@ -22,7 +22,7 @@ public class PushNotificationManager : MonoBehaviour {
 		
 		if (pauseStatus) {
 			
-			RegisterForNotifications ();
+			CancelNotifications ();
 			
 			if (Player.Instance._playerData.NextMonsterData != null) {
 				if (Random.value > 0.5f) {
@@ -54,13 +54,13 @@ public class PushNotificationManager : MonoBehaviour {
 			AddNotification (7 * 24 * 3600, "Desertopia", TableManager.Instance._LocalizationTextTable [2055].textDic [Player.Instance._CurrentLanguage],5);
 			
 		} else {
-			RegisterForNotifications ();
+			CancelNotifications ();
 		}
 	}
 	
 	/// <summary>
 	/// The tag identifies the notification slot. Tags 1 to 5 must match those cancelled in
-	/// RegisterForNotifications.
+	/// CancelNotifications.
 	/// </summary>
 	private void AddNotification(int sec, string title, string body, int tag)
 	{
@@ -72,7 +72,7 @@ public class PushNotificationManager : MonoBehaviour {
 		}
 	}
 	
-	private void RegisterForNotifications()
+	private void CancelNotifications()
 	{
 		using(AndroidJavaClass jc = new AndroidJavaClass("com.lanratra.MainActivity")){
 			jc.CallStatic ("Cancel", 1);

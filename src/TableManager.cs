@@ -27,26 +27,26 @@ public class TableManager : Singleton<TableManager>
 
     void Awake()
     {
-        CSVReader<MonsterTableData> csv = new CSVReader<MonsterTableData>();
+        CSVReader<MonsterTableData> monsterReader = new CSVReader<MonsterTableData>();
         // Each table is keyed by int id. The getters index the dictionary directly and throw
         // KeyNotFoundException on an unknown id.
-        _MonsterTable = csv.loadTable(MonsterCSVFile);
+        _MonsterTable = monsterReader.loadTable(MonsterCSVFile);
 
-        CSVReader<GroundTableData> csv1 = new CSVReader<GroundTableData>();
-        _GroundTable = csv1.loadTable(GroundTableCSVFile);
+        CSVReader<GroundTableData> groundReader = new CSVReader<GroundTableData>();
+        _GroundTable = groundReader.loadTable(GroundTableCSVFile);
 
-        CSVReader<GroundInfoTableData> csv2 = new CSVReader<GroundInfoTableData>();
-        _GroundInfoTable = csv2.loadTable(GroundInfoTableCSVFile);
+        CSVReader<GroundInfoTableData> groundInfoReader = new CSVReader<GroundInfoTableData>();
+        _GroundInfoTable = groundInfoReader.loadTable(GroundInfoTableCSVFile);
 
-        CSVReader<WaterRankData> csv3 = new CSVReader<WaterRankData>();
-        _WaterRankTable = csv3.loadTable(WaterRankTableCSVFile);
+        CSVReader<WaterRankData> waterRankReader = new CSVReader<WaterRankData>();
+        _WaterRankTable = waterRankReader.loadTable(WaterRankTableCSVFile);
 
-        CSVReader<LocalizationText> csv4 = new CSVReader<LocalizationText>();
+        CSVReader<LocalizationText> localizationReader = new CSVReader<LocalizationText>();
         // Localization has no getter. Callers index _LocalizationTextTable and textDic directly.
-        _LocalizationTextTable = csv4.loadTable(LocalizationTextCSVFile);
+        _LocalizationTextTable = localizationReader.loadTable(LocalizationTextCSVFile);
 
-        CSVReader<AchievementTableData> csv5 = new CSVReader<AchievementTableData>();
-        _AchievementTable = csv5.loadTable(AchievementTextCSVFile);
+        CSVReader<AchievementTableData> achievementReader = new CSVReader<AchievementTableData>();
+        _AchievementTable = achievementReader.loadTable(AchievementTextCSVFile);
     }
 
     void Update()

@@ -592,12 +592,12 @@ public class TileGround : MonoBehaviour
 
         foreach (TileGroundView g in _groundviews)
         {
-            bool b = false;
+            bool keepShown = false;
             foreach (TileGroundView p in GrowList)
             {
                 if (p.E_ViewType == g.E_ViewType)
                 {
-                    b = true;
+                    keepShown = true;
                     if (!g.gameObject.activeSelf)
                     {
                         g.gameObject.SetActive(true);
@@ -605,7 +605,7 @@ public class TileGround : MonoBehaviour
                     }
                 }
             }
-            if(!b && g.gameObject.activeSelf)
+            if(!keepShown && g.gameObject.activeSelf)
             {
                 g.PlayGrowIn();
                 // PlayGrowIn runs before the object is deactivated, with one second given for the
@@ -887,8 +887,7 @@ public class TileGround : MonoBehaviour
 
     public int GetMonsterBornRate(MonsterTableData data)
     {
-        int BornRateOnRank = data.Rate;
-        int ModifiedBornRate = BornRateOnRank;
+        int ModifiedBornRate = data.Rate;
 
         // Rank is 1-based in BornRateOnRankEffect, so this assumes Rank is at least 1.
         if (data.Rank <= Singleton<GlobalDefine>.Instance.BornRateOnRankEffect.Count)
@@ -1139,7 +1138,7 @@ public class TileGround : MonoBehaviour
 
                 // This species dies of hunger only when the tile's total food falls below what it
                 // alone eats.
-                if (m._MonsterID == 49)
+                if (m._MonsterID == EventManager.APE_ID)
                 {
                     if (this._TileGroundData._Food < m._MonsterTableData.Food)
                     {
@@ -1175,7 +1174,7 @@ public class TileGround : MonoBehaviour
         List<int> grounds = new List<int>();
         for (int i = r_base; i <= _CurrentWaterRank; i++)
         {
-            grounds.Add((int)data.grounds[i]);
+            grounds.Add(data.grounds[i]);
         }
 
         foreach (MonsterData m in _TileGroundData._monsters)
@@ -1331,14 +1330,14 @@ public class TileGround : MonoBehaviour
     public void PlayRainAnimation()
     {
         Singleton<AudioManager>.Instance.PlayRainSoundEffect();
-        WeatherAnimation = Instantiate(Singleton<UIManager>.Instance.RainAnimation) as GameObject;
+        WeatherAnimation = Instantiate(Singleton<UIManager>.Instance.RainAnimation);
         WeatherAnimation.transform.SetParent(this.gameObject.transform);
         WeatherAnimation.transform.localPosition = new Vector3(0, 0, 0);
     }
 
     public void PlaySunAnimation()
     {
-        WeatherAnimation = Instantiate(Singleton<UIManager>.Instance.SunAnimation) as GameObject;
+        WeatherAnimation = Instantiate(Singleton<UIManager>.Instance.SunAnimation);
         WeatherAnimation.transform.SetParent(this.gameObject.transform);
         WeatherAnimation.transform.localPosition = new Vector3(0, 0, 0);
     }
@@ -1418,9 +1417,9 @@ public class TileGround : MonoBehaviour
         for (int i = _TileGroundData._monsters.Count - 1; i > -1; i--)
         {
             _TileGroundData._monsters[i].Die();
-            // Each monster killed by a meteorite raises achievement counter 8 before the
+            // Each monster killed by a meteorite raises The_Executioner's counter before the
             // achievement check.
-            Singleton<Player>.Instance._playerData.AchievementCounter[8]++;
+            Singleton<Player>.Instance._playerData.AchievementCounter[(int)AchievementCounter.The_Executioner]++;
         }
         Singleton<Player>.Instance.achievementChecker(AchievementCounter.The_Executioner);
         _TileGroundData._monsters.Clear();

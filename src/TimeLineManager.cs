@@ -16,7 +16,7 @@ public class TimeLineManager : Singleton<TimeLineManager>
     /// </summary>
     public Dictionary<DateTime, TimeLineData> saveTimeLine()
     {
-        Dictionary<DateTime, TimeLineData> reverseTimeLine = new Dictionary<System.DateTime, TimeLineData>();
+        Dictionary<DateTime, TimeLineData> sortedTimeLine = new Dictionary<System.DateTime, TimeLineData>();
 
         if (timeLineDic != null)
         {
@@ -28,24 +28,23 @@ public class TimeLineManager : Singleton<TimeLineManager>
 
             foreach (KeyValuePair<DateTime, TimeLineData> tl in sortedList)
             {
-                reverseTimeLine.Add(tl.Key, tl.Value);
+                sortedTimeLine.Add(tl.Key, tl.Value);
             }
 
         }
 
-        return reverseTimeLine;
+        return sortedTimeLine;
     }
 
     /// <summary>
     /// Maps an event to its icon, text table id and whether it is collected, meaning events of the
     /// same kind in one game state are merged into one node.
     /// </summary>
-    private TimeLineData distractEvent(TimeLineEvent e, string noteString = "")
+    private TimeLineData createTimeLineData(TimeLineEvent e, string noteString = "")
     {
         string spriteName = null;
         bool collect = false;
         int textId = 0;
-        string noteSting = noteString;
         switch (e)
         {
             case TimeLineEvent.HotelEvent:
@@ -118,7 +117,7 @@ public class TimeLineManager : Singleton<TimeLineManager>
         }
 
         // Unlisted events fall through with a null icon and text id 0.
-        TimeLineData timeLineData = new TimeLineData(spriteName, textId, collect, noteSting);
+        TimeLineData timeLineData = new TimeLineData(spriteName, textId, collect, noteString);
         return timeLineData;
     }
 
@@ -127,21 +126,21 @@ public class TimeLineManager : Singleton<TimeLineManager>
     {
         // Keys must be unique, so a clashing timestamp is moved forward a second at a time until
         // free; e.g. three events at 10:00:00 land at :00, :01 and :02.
-        TimeLineData timeLineData = distractEvent(e, note);
+        TimeLineData timeLineData = createTimeLineData(e, note);
         if (!timeLineDic.ContainsKey(t))
             timeLineDic.Add(t, timeLineData);
         //same timestamp increase 1s until free
         else if (timeLineDic.ContainsKey(t))
         {
-            int ms = 1;
+            int offsetSeconds = 1;
             while (true)
             {
-                if (!timeLineDic.ContainsKey(t.AddSeconds(ms)))
+                if (!timeLineDic.ContainsKey(t.AddSeconds(offsetSeconds)))
                 {
-                    timeLineDic.Add(t.AddSeconds(ms), timeLineData);
+                    timeLineDic.Add(t.AddSeconds(offsetSeconds), timeLineData);
                     break;
                 }
-                ms++;
+                offsetSeconds++;
             }
         }
     }

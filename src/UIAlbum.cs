@@ -70,9 +70,9 @@ public class UIAlbum : BasicUIController
         generalButtons.SetActive(enable);
     }
 
-    public void setCallback(Action a1, Action a2, Action a3, Action a4, Action a5)
+    public void setCallback(Action setCoverAction, Action deleteAction, Action function2Action, Action function3Action, Action function4Action)
     {
-        _callbacks = new Action[] { a1, a2, a3, a4, a5 };
+        _callbacks = new Action[] { setCoverAction, deleteAction, function2Action, function3Action, function4Action };
     }
 
     /// <summary>

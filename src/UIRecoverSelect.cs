@@ -194,7 +194,7 @@ public class UIRecoverSelect : BasicUIController
 
             // This ID also puts the Ape effect on the tile and its neighbours and queues an Ape
             // event at the tile's coordinates.
-            if (targetID == 49)
+            if (targetID == EventManager.APE_ID)
             {
                 var nearGround = targetTile.GetNearGrounds();
                 foreach (var ground in nearGround)

@@ -40,7 +40,7 @@ public class UISetting : BasicUIController
         seSwitch.sprite = Singleton<Player>.Instance._playerData.isSEOn ? switchOn : switchOff;
         informSwitch.sprite = Singleton<Player>.Instance._playerData.isInformOn ? switchOn : switchOff;
 
-        versionText.text = Application.version.ToString();
+        versionText.text = Application.version;
 
         currentLanguage.text = languageText();
 
@@ -66,9 +66,9 @@ public class UISetting : BasicUIController
 
 
     #region switch  相關 image 的切換
-    public void swapImage(bool isTrue  , Image target)
+    public void swapImage(bool isOn  , Image target)
     {
-        target.sprite = isTrue ? switchOn : switchOff;
+        target.sprite = isOn ? switchOn : switchOff;
     }
 
     /// <summary>

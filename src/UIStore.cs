@@ -524,17 +524,17 @@ public class UIStore : BasicUIController
     public int GetHotelLandContractPrice()
     {
         var tiles = Singleton<Player>.Instance.GetAllTileGround();
-        int energyRate = 0;
+        int hotelTileCount = 0;
         for (int i = 0; i < tiles.Count; i++)
         {
             if (tiles[i].HasEffect(TileGroundEffectType.Hotel))
             {
-                energyRate++;
+                hotelTileCount++;
             }
         }
         // The else branch also covers a unit price of 0, which makes any count cost 0.
-        if (energyRate > 0)
-            return energyRate * Singleton<GlobalDefine>.Instance.DiamondOfLandContract;
+        if (hotelTileCount > 0)
+            return hotelTileCount * Singleton<GlobalDefine>.Instance.DiamondOfLandContract;
         else
             return 0;
     }
@@ -542,16 +542,16 @@ public class UIStore : BasicUIController
     public int GetReserveLandContractPrice()
     {
         var tiles = Singleton<Player>.Instance.GetAllTileGround();
-        int energyRate = 0;
+        int reserveTileCount = 0;
         for (int i = 0; i < tiles.Count; i++)
         {
             if (tiles[i].HasEffect(TileGroundEffectType.Reserve))
             {
-                energyRate++;
+                reserveTileCount++;
             }
         }
-        if (energyRate > 0)
-            return energyRate * Singleton<GlobalDefine>.Instance.DiamondOfLandContract;
+        if (reserveTileCount > 0)
+            return reserveTileCount * Singleton<GlobalDefine>.Instance.DiamondOfLandContract;
         else
             return 0;
     }

@@ -137,8 +137,7 @@ public class UIXmasMission : BasicUIController
             ClickEvent click = snowman.GetComponentInChildren<ClickEvent>();
             if (click != null && hookedSnowmen.Add(snowman))
             {
-                GameObject target = snowman;
-                click.EndCallBackFunction.AddListener(() => OnClickSnowman(target));
+                click.EndCallBackFunction.AddListener(() => OnClickSnowman(snowman));
             }
         }
         EnterMapMode(ControlState.ECS_Snowman_Revive, false);

@@ -20,14 +20,14 @@ public class WaveManager : MonoBehaviour {
         interval += Time.deltaTime;
         if(interval >= 0.03f)
         {
-            Vector3 screenBoundLin = Camera.main.ScreenToWorldPoint(new Vector2(0, 0));
-            Vector3 screenBoundRin = Camera.main.ScreenToWorldPoint(new Vector2(Camera.main.pixelWidth, Camera.main.pixelHeight));
+            Vector3 viewBottomLeft = Camera.main.ScreenToWorldPoint(new Vector2(0, 0));
+            Vector3 viewTopRight = Camera.main.ScreenToWorldPoint(new Vector2(Camera.main.pixelWidth, Camera.main.pixelHeight));
 
             // Random x and y span the visible world rectangle; z is fixed at 299.6 so every wave
             // sits on the same depth plane.
-            Vector3 screenBoundLur = new Vector3(UnityEngine.Random.Range(screenBoundLin.x,screenBoundRin.x),UnityEngine.Random.Range(screenBoundLin.y, screenBoundRin.y),299.6f);
+            Vector3 spawnPosition = new Vector3(UnityEngine.Random.Range(viewBottomLeft.x,viewTopRight.x),UnityEngine.Random.Range(viewBottomLeft.y, viewTopRight.y),299.6f);
             
-            GameObject _newInstance = Instantiate(wave,  screenBoundLur, gameObject.transform.rotation, gameObject.transform);
+            GameObject _newInstance = Instantiate(wave,  spawnPosition, gameObject.transform.rotation, gameObject.transform);
 
             // Reset to zero rather than subtracting, so at most one wave spawns per frame even
             // after a long frame.

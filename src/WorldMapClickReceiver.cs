@@ -47,8 +47,8 @@ public class WorldMapClickReceiver : MonoBehaviour {
         TileGround groundSelected = null;
         if(touches.Count > 0)
         {
-            Vector3 screenPosition = Camera.main.ScreenToWorldPoint(touches[0].position);
-            Vector2 tileIndex = PointToCoordinate(screenPosition.x, screenPosition.y);
+            Vector3 worldPosition = Camera.main.ScreenToWorldPoint(touches[0].position);
+            Vector2 tileIndex = PointToCoordinate(worldPosition.x, worldPosition.y);
             // Converts the touch from screen space to world space, then into tile coordinates;
             // this is null when no tile lies there.
             groundSelected = Singleton<Player>.Instance.GetTileByCoordinate((int)tileIndex.x, (int)tileIndex.y);
@@ -214,9 +214,9 @@ public class WorldMapClickReceiver : MonoBehaviour {
             {
                 if (!touchCanceled && isMouseDown)
                 {
-                    Vector3 temp = Camera.main.ScreenToWorldPoint(touches[0].position);
+                    Vector3 touchWorldPosition = Camera.main.ScreenToWorldPoint(touches[0].position);
 
-                    Singleton<XmasEventManager>.Instance.PutXmasObject(new Vector3(temp.x,temp.y,temp.y));
+                    Singleton<XmasEventManager>.Instance.PutXmasObject(new Vector3(touchWorldPosition.x,touchWorldPosition.y,touchWorldPosition.y));
                     Singleton<MonsterViewManager>.Instance.SetMonsterTouchColliderEnable(true);
                     int curX = (int)(Camera.main.transform.position.x / 1.49f);
                     int curY = (int)(Camera.main.transform.position.y / 1.71f);

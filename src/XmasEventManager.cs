@@ -213,7 +213,7 @@ public class XmasEventManager : Singleton<XmasEventManager>
                 continue;
 
             var tile = Singleton<Player>.Instance.GetTileByTag(item.Value);
-            GameObject inscene = (GameObject)UnityEngine.Object.Instantiate(SnowmanPrefab, gameObject.transform.position, gameObject.transform.rotation, gameObject.transform);
+            GameObject inscene = UnityEngine.Object.Instantiate(SnowmanPrefab, gameObject.transform.position, gameObject.transform.rotation, gameObject.transform);
 
             float tmpx = UnityEngine.Random.Range(-0.3f, 0.3f);
             float tmpy = UnityEngine.Random.Range(-0.3f, 0.3f);
@@ -257,17 +257,17 @@ public class XmasEventManager : Singleton<XmasEventManager>
                 continue;
 
             GameObject inscene = null;
-            if (item.Value == 9)
+            if (item.Value == (int)Item.ForestXmasTree)
             {
-                inscene = (GameObject)UnityEngine.Object.Instantiate(XmasTree, gameObject.transform.position, gameObject.transform.rotation, gameObject.transform);
+                inscene = UnityEngine.Object.Instantiate(XmasTree, gameObject.transform.position, gameObject.transform.rotation, gameObject.transform);
             }
-            else if (item.Value == 8)
+            else if (item.Value == (int)Item.RainForestXmasTree)
             {
-                inscene = (GameObject)UnityEngine.Object.Instantiate(XmasRainforestTree, gameObject.transform.position, gameObject.transform.rotation, gameObject.transform);
+                inscene = UnityEngine.Object.Instantiate(XmasRainforestTree, gameObject.transform.position, gameObject.transform.rotation, gameObject.transform);
             }
-            else if (item.Value == 7)
+            else if (item.Value == (int)Item.XmasFlower)
             {
-                inscene = (GameObject)UnityEngine.Object.Instantiate(XmasFlower, gameObject.transform.position, gameObject.transform.rotation, gameObject.transform);
+                inscene = UnityEngine.Object.Instantiate(XmasFlower, gameObject.transform.position, gameObject.transform.rotation, gameObject.transform);
             }
             
             float tmpx = UnityEngine.Random.Range(-0.3f, 0.3f);
@@ -352,7 +352,7 @@ public class XmasEventManager : Singleton<XmasEventManager>
     /// Removes a revived snowman's object after 2.5 s and marks monster views dirty so the new
     /// creature appears.
     /// </summary>
-    IEnumerator ElfDisable(GameObject snowman)
+    IEnumerator DestroySnowmanLater(GameObject snowman)
     {
         yield return new WaitForSeconds(2.5f);
         Destroy(snowman);
@@ -383,11 +383,11 @@ public class XmasEventManager : Singleton<XmasEventManager>
         Singleton<XmasMissionData>.Instance.hasSnowman = true;
     
         // Each part's require count is passed negated, taking those parts out of the bag.
-        Singleton<XmasMissionData>.Instance.UpdateBag(new GiftItem(1, 2123, 1, 1, -Singleton<XmasMissionData>.Instance.hatRequire));
-        Singleton<XmasMissionData>.Instance.UpdateBag(new GiftItem(4, 2127, 1, 1, -Singleton<XmasMissionData>.Instance.carrotRequire));
-        Singleton<XmasMissionData>.Instance.UpdateBag(new GiftItem(2, 2124, 1, 1, -Singleton<XmasMissionData>.Instance.scarfRequire));
-        Singleton<XmasMissionData>.Instance.UpdateBag(new GiftItem(5, 2126, 1, 1, -Singleton<XmasMissionData>.Instance.buttonsRequire));
-        Singleton<XmasMissionData>.Instance.UpdateBag(new GiftItem(3, 2125, 1, 1, -Singleton<XmasMissionData>.Instance.stickRequire));
+        Singleton<XmasMissionData>.Instance.UpdateBag(new GiftItem((int)Item.Hat, 2123, 1, 1, -Singleton<XmasMissionData>.Instance.hatRequire));
+        Singleton<XmasMissionData>.Instance.UpdateBag(new GiftItem((int)Item.Carrot, 2127, 1, 1, -Singleton<XmasMissionData>.Instance.carrotRequire));
+        Singleton<XmasMissionData>.Instance.UpdateBag(new GiftItem((int)Item.Scarf, 2124, 1, 1, -Singleton<XmasMissionData>.Instance.scarfRequire));
+        Singleton<XmasMissionData>.Instance.UpdateBag(new GiftItem((int)Item.Buttons, 2126, 1, 1, -Singleton<XmasMissionData>.Instance.buttonsRequire));
+        Singleton<XmasMissionData>.Instance.UpdateBag(new GiftItem((int)Item.Stick, 2125, 1, 1, -Singleton<XmasMissionData>.Instance.stickRequire));
     }
 
     /// <summary>
@@ -396,25 +396,25 @@ public class XmasEventManager : Singleton<XmasEventManager>
     /// </summary>
     public void ReviveSnowman(GameObject snowman)
     {
-        int tagID = 0;
+        int snowmanID = 0;
         foreach (var item in SnowmansObject)
         {
             if (snowman == item.Value)
             {
-                tagID = item.Key;
+                snowmanID = item.Key;
             }
         }
 
         // Snowmans maps a snowman id to the area tag of its tile.
-        int tile = Singleton<XmasMissionData>.Instance.Snowmans[tagID];
-        var tile1 = Singleton<Player>.Instance.GetTileByTag(tile);
-        MonsterData t = MonsterData.CreateWithID(SNOWMAN_ID, tile1);
-        tile1._TileGroundData._monsters.Add(t);
+        int areaTag = Singleton<XmasMissionData>.Instance.Snowmans[snowmanID];
+        var tile = Singleton<Player>.Instance.GetTileByTag(areaTag);
+        MonsterData snowmanMonster = MonsterData.CreateWithID(SNOWMAN_ID, tile);
+        tile._TileGroundData._monsters.Add(snowmanMonster);
 
-        StartCoroutine(ElfDisable(snowman));
+        StartCoroutine(DestroySnowmanLater(snowman));
 
-        SnowmansObject.Remove(tagID);
-        Singleton<XmasMissionData>.Instance.Snowmans.Remove(tagID);
+        SnowmansObject.Remove(snowmanID);
+        Singleton<XmasMissionData>.Instance.Snowmans.Remove(snowmanID);
     }
 
     /// <summary>
@@ -436,10 +436,10 @@ public class XmasEventManager : Singleton<XmasEventManager>
         Singleton<MonsterViewManager>.Instance.SetMonsterTouchColliderEnable(false);
 
         // Camera position to grid cell, using a spacing of 1.49 by 1.71. For example, x=14.9 gives
-        // row 10.
-        int row = (int)(Camera.main.transform.position.x / 1.49f);
-        int col = (int)(Camera.main.transform.position.y / 1.71f);
-        Singleton<UIManager>.Instance.worldMapGrid.DisplayVisibleGrid(row, col, true);
+        // column 10.
+        int tileX = (int)(Camera.main.transform.position.x / 1.49f);
+        int tileY = (int)(Camera.main.transform.position.y / 1.71f);
+        Singleton<UIManager>.Instance.worldMapGrid.DisplayVisibleGrid(tileX, tileY, true);
         Singleton<UIManager>.Instance.HideHomeScreen(true);
     }
 

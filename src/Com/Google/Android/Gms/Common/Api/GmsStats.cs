@@ -10,7 +10,7 @@ namespace Com.Google.Android.Gms.Common.Api
 
     public interface ResultCallback<R> where R : Result
     {
-        void onResult(R arg_Result_1);
+        void onResult(R result);
     }
 }
 
@@ -39,7 +39,7 @@ namespace Com.Google.Android.Gms.Games.Stats
         /// <summary>
         /// Returns a pending result. The bool argument is passed through unchanged.
         /// </summary>
-        Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(Com.Google.Android.Gms.Common.Api.GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+        Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats(Com.Google.Android.Gms.Common.Api.GoogleApiClient apiClient, bool forceReload);
     }
 
     public interface Stats_LoadPlayerStatsResult : Com.Google.Android.Gms.Common.Api.Result
