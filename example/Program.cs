@@ -45,23 +45,23 @@ public static class Program
         }
     }
 
-    public static void Execute(string[] w)
+    public static void Execute(string[] words)
     {
-        if (w.Length == 0)
+        if (words.Length == 0)
             return;
-        switch (w[0] + "/" + w.Length)
+        switch (words[0] + "/" + words.Length)
         {
             case "run/2":
-                int frames = (int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) / FrameSeconds);
+                int frames = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / FrameSeconds);
                 for (int i = 0; i < frames && !Host.QuitRequested; i++)
                     Host.Frame(FrameSeconds);
                 break;
             case "tap/2":
             case "tap/4":
-                Tap(Find(w[1], false), w);
+                Tap(Find(words[1], false), words);
                 break;
             case "key/2":
-                Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+                Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                 break;
             case "pause/1":
                 Host.Pause(true);
@@ -73,15 +73,15 @@ public static class Program
                 Show();
                 break;
             case "inspect/2":
-                foreach (Component c in Find(w[1], true).GetComponents<Component>())
+                foreach (Component c in Find(words[1], true).GetComponents<Component>())
                     Dump(c.GetType().Name, c, true);
                 break;
             case "quit/1":
                 quit = true;
                 break;
             default:
-                if (w[0] == "call" && w.Length >= 3)
-                    Call(Find(w[1], true), w);
+                if (words[0] == "call" && words.Length >= 3)
+                    Call(Find(words[1], true), words);
                 else
                     Console.WriteLine(Help);
                 break;
@@ -111,9 +111,9 @@ public static class Program
 
     // The tap goes to the object the touch would hit: the nearest one up its parents with a collider
     // (a tile's tap reaches the WorldMap).
-    static void Tap(GameObject go, string[] w)
+    static void Tap(GameObject go, string[] words)
     {
-        Vector3 at = w.Length == 4 ? new Vector3(float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture), 0) : go.transform.position;
+        Vector3 at = words.Length == 4 ? new Vector3(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture), 0) : go.transform.position;
         GameObject target = go;
         while (target.GetComponent<Collider2D>() == null && target.transform.parent != null)
             target = target.transform.parent.gameObject;
@@ -122,11 +122,11 @@ public static class Program
 
     // What a button wired to COMPONENT.METHOD does (or to GameObject.SetActive, which shows a
     // hidden object), with the arguments converted to its parameters.
-    static void Call(GameObject go, string[] w)
+    static void Call(GameObject go, string[] words)
     {
-        int dot = w[2].LastIndexOf('.');
-        string typeName = w[2].Substring(0, Math.Max(dot, 0));
-        string methodName = w[2].Substring(dot + 1);
+        int dot = words[2].LastIndexOf('.');
+        string typeName = words[2].Substring(0, Math.Max(dot, 0));
+        string methodName = words[2].Substring(dot + 1);
         foreach (object c in go.GetComponents<Component>().Append<object>(go))
         {
             if (c.GetType().Name != typeName)
@@ -134,20 +134,20 @@ public static class Program
             foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
             {
                 ParameterInfo[] ps = m.GetParameters();
-                if (m.Name != methodName || ps.Length != w.Length - 3)
+                if (m.Name != methodName || ps.Length != words.Length - 3)
                     continue;
                 object[] args = new object[ps.Length];
                 for (int i = 0; i < ps.Length; i++)
                 {
                     Type pt = ps[i].ParameterType;
-                    args[i] = pt.IsEnum ? Enum.Parse(pt, w[i + 3], true) : Convert.ChangeType(w[i + 3], pt, CultureInfo.InvariantCulture);
+                    args[i] = pt.IsEnum ? Enum.Parse(pt, words[i + 3], true) : Convert.ChangeType(words[i + 3], pt, CultureInfo.InvariantCulture);
                 }
                 object result = m.Invoke(c, args);
                 if (m.ReturnType != typeof(void))
                     Console.WriteLine(Describe(result));
                 return;
             }
-            throw new ArgumentException(typeName + " has no method " + methodName + " with " + (w.Length - 3) + " arguments");
+            throw new ArgumentException(typeName + " has no method " + methodName + " with " + (words.Length - 3) + " arguments");
         }
         throw new ArgumentException(go.name + " has no component " + typeName);
     }

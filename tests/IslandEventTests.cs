@@ -16,8 +16,8 @@ public class IslandEventTests
     static TextPopUp PopUp => Scene.Ui<TextPopUp>(UITAG.TextPopUp);
     static int Count(string prefix) => Host.AllObjects.Count(o => o.name.StartsWith(prefix) && o.name.EndsWith("(Clone)"));
     static string[] Nodes() => Host.AllObjects.Where(o => o.name == "TimeLineNode(Clone)").Select(o => o.GetComponent<TimeLineNodeItem>().text.text).ToArray();
-    static TileGroundData D(int x, int y) => Scene.Tile(x, y)._TileGroundData;
-    static EventData E(T t) => Events.GetEventData(t);
+    static TileGroundData GroundData(int x, int y) => Scene.Tile(x, y)._TileGroundData;
+    static EventData EventOf(T t) => Events.GetEventData(t);
     static MonsterView ViewOf(MonsterData m) => Singleton<MonsterViewManager>.Instance.GetMonsterViewByMonsterData(m);
     static bool Ready(T t) => (bool)typeof(EventManager).GetMethod("is" + t + "Ready").Invoke(Events, null);
 
@@ -37,9 +37,9 @@ public class IslandEventTests
         }
         Scene.Run(1.6f);
         Scene.Player.setPauseUpdate(true);
-        D(3, 3)._Food = 500;
+        GroundData(3, 3)._Food = 500;
         for (int i = 1; i <= 3; i++)
-            D(12, 3)._monsters.Add(MonsterData.CreateWithID(i, Scene.Tile(12, 3)));
+            GroundData(12, 3)._monsters.Add(MonsterData.CreateWithID(i, Scene.Tile(12, 3)));
     }
 
     // Only this offer off cooldown; the next refresh rolls its ship.
@@ -69,7 +69,7 @@ public class IslandEventTests
             Scene.Do(i % 2 == 0 ? "tap TourGroupShip" : "tap HotelShip");
             Assert.Equal(Scene.Text(Asks[i]), PopUp.content.text);
             Scene.Do("call TextPopUp TextPopUp.yesActionFunc");
-            EventData e = E(Types[i]);
+            EventData e = EventOf(Types[i]);
             Scene.Run(2.1f);
             Vector3 d = Scene.Tile(e.Coordinate_x, e.Coordinate_y).transform.position - Camera.main.transform.position;
             Assert.True(d.x * d.x + d.y * d.y < 1e-4f);
@@ -77,25 +77,25 @@ public class IslandEventTests
         }
         Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { Count("Hotel"), Count("LakeExperiment"), Count("HunterCamp"), Count("Tourist") / 5 });
         Assert.All(Scene.Player.GetTileAreaByCoordinate(17, 3, 2), t => Assert.True(t.HasEffect(TileGroundEffectType.Hotel)));
-        Assert.Equal((999, 5 + 10), (D(9, 4)._Water, Scene.Data.GameCoin));
+        Assert.Equal((999, 5 + 10), (GroundData(9, 4)._Water, Scene.Data.GameCoin));
         MonsterData ape = Scene.Tile(3, 3).GetMonsterData().Single(m => m._MonsterID == EventManager.APE_ID);
         Assert.NotNull(ViewOf(ape));
 
         // The ape leaves, the hunters' second hunt takes all by the camp, the reserve refills, the
         // lake experiment and the tour group (in growing rings) pollute.
-        E(T.MonsterHunter)._Ticks = 115799;
-        E(T.NatureReserve)._Ticks = 57600;
-        D(9, 4)._Water = 0;
+        EventOf(T.MonsterHunter)._Ticks = 115799;
+        EventOf(T.NatureReserve)._Ticks = 57600;
+        GroundData(9, 4)._Water = 0;
         ape.Die();
         Scene.Data.GameUpdateTimer = 1.5f; // one tick
         Scene.Player.setPauseUpdate(false);
         Scene.Run(0.03f);
         Scene.Player.setPauseUpdate(true);
         Assert.All(Scene.Tile(12, 3).GetMonsterData(), m => Assert.True(m.isDead()));
-        Assert.Equal(999, D(9, 4)._Water);
+        Assert.Equal(999, GroundData(9, 4)._Water);
         Assert.False(Scene.Tile(3, 3).HasEffect(TileGroundEffectType.Ape));
         Assert.All(Singleton<GlobalDefine>.Instance._River1, t => Assert.True(t._TileGroundData._Toxic > 0));
-        EventData tour = E(T.TourGroup);
+        EventData tour = EventOf(T.TourGroup);
         var toxic = Scene.Player.GetAllTileGround().ToDictionary(t => t, t => t._TileGroundData._Toxic);
         foreach (int k in new[] { 0, 14399, 28799, 43199 })
         {
@@ -105,8 +105,8 @@ public class IslandEventTests
         Assert.All(toxic.Keys, t => Assert.Equal(toxic[t] + Math.Max(0, 4 - Singleton<GlobalDefine>.Instance.DistanceOfTile(
             t._CoorX, t._CoorY, tour.Coordinate_x, tour.Coordinate_y)), t._TileGroundData._Toxic));
 
-        tour._Ticks = E(T.LakeExperiment)._Ticks = 43200;
-        E(T.MonsterHunter)._Ticks = 172799;
+        tour._Ticks = EventOf(T.LakeExperiment)._Ticks = 43200;
+        EventOf(T.MonsterHunter)._Ticks = 172799;
         Events.UpdateEvent();
         Events.UpdateEvent();
         Scene.Run(0.1f);
@@ -118,10 +118,10 @@ public class IslandEventTests
         int coins = Scene.Data.GameCoin;
         foreach ((int ticks, int pay, int left) in new[] { (7199, 0, 7199), (15000, 2, 600), (100000, 8, 6400) })
         {
-            E(T.Hotel)._Ticks = ticks;
+            EventOf(T.Hotel)._Ticks = ticks;
             Assert.Equal(pay, Events.CurrentHotelDiamond());
             Scene.Do("tap Hotel");
-            Assert.Equal((coins += pay, left), (Scene.Data.GameCoin, E(T.Hotel)._Ticks));
+            Assert.Equal((coins += pay, left), (Scene.Data.GameCoin, EventOf(T.Hotel)._Ticks));
         }
         Scene.NoErrors();
     }
@@ -165,7 +165,7 @@ public class IslandEventTests
     {
         Wet();
         Assert.False(Scene.Data.SunAvailable);
-        D(12, 6)._Food = 50;
+        GroundData(12, 6)._Food = 50;
         View.isEventViewDirty = true;
         Scene.Run(0.05f);
         Text talk = Scene.Ui<UICloudTalkDialog>(UITAG.CloudTalk).talkText;
@@ -248,13 +248,13 @@ public class IslandEventTests
         Scene.Tile(4, 0)._CurrentWaterRank = 320;
         T[] three = { T.Hotel, T.TourGroup, T.Ape };
         Assert.All(three, t => Assert.False(Ready(t)));
-        Scene.Tile(17, 3)._CurrentWaterRank = D(3, 3)._Food = 80;
+        Scene.Tile(17, 3)._CurrentWaterRank = GroundData(3, 3)._Food = 80;
         Assert.All(three, t => Assert.True(Ready(t)));
         Scene.Tile(9, 7)._DisplayGroundType = Scene.Tile(12, 6)._DisplayGroundType = GroundType.EGT_Desert_1;
         Assert.False(Ready(T.LakeExperiment));
         Scene.Tile(12, 6)._DisplayGroundType = GroundType.EGT_Lake;
         Assert.True(Ready(T.LakeExperiment));
-        TileGroundData camp = D(12, 3), lake = D(9, 7);
+        TileGroundData camp = GroundData(12, 3), lake = GroundData(9, 7);
         MonsterData one = camp._monsters[0];
         camp._monsters.Remove(one);
         Assert.False(Ready(T.MonsterHunter));

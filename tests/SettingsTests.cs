@@ -10,7 +10,7 @@ public class SettingsTests
     static EventManager Events { get { return Scene.Player._EventManager; } }
     static List<TileGround> Tiles { get { return Scene.Player.GetAllTileGround(); } }
     static void Call(string command) { Scene.Do("call " + command); }
-    static bool Rating { get { return Scene.Ui<UIRatingPopUp>(UITAG.Rating).isOpened(); } }
+    static bool RatingOpen { get { return Scene.Ui<UIRatingPopUp>(UITAG.Rating).isOpened(); } }
     static AudioSource[] Music { get { return Singleton<AudioManager>.Instance.BackgroundSources.ToArray(); } }
     static void EventsChanged() { Singleton<EventViewManager>.Instance.isEventViewDirty = true; }
 
@@ -85,13 +85,13 @@ public class SettingsTests
         Call("Ending EndingLayout.OnCancel");
         Assert.False(Events._EventDataList[0]._Expired || !Scene.Tile(17, 3).HasEffect(TileGroundEffectType.Hotel) || !Scene.Data.IsEnd);
         Call("Rating UIRatingPopUp.Later");
-        Assert.False(Scene.Data.HasRate || Rating);
+        Assert.False(Scene.Data.HasRate || RatingOpen);
 
         Events.AddApeEvent();
         Events.AddNatureReserveEvent();
         Scene.Tile(9, 7)._TileGroundData._Toxic = 5;
         Scene.Run(2);
-        MonsterData ape = Scene.Player.GetMonsterDataByID(49).Single();
+        MonsterData ape = Scene.Player.GetMonsterDataByID(EventManager.APE_ID).Single();
         Call("Ending EndingLayout.OpenUI");
         Call("Ending EndingLayout.OnClean");
         Assert.All(Events._EventDataList, e => Assert.True(e._Expired));
@@ -104,11 +104,11 @@ public class SettingsTests
         Assert.False(Find("Toxic_9007").activeSelf);
 
         Call("Rating UIRatingPopUp.Rate");
-        Assert.True(Scene.Data.HasRate && !Rating);
+        Assert.True(Scene.Data.HasRate && !RatingOpen);
         Assert.StartsWith("OpenURL market://details?id=", Scene.Log.Last(l => l.StartsWith("OpenURL ")));
         Call("Ending EndingLayout.OpenUI");
         Call("Ending EndingLayout.OnCancel");
-        Assert.False(Rating);
+        Assert.False(RatingOpen);
         Scene.NoErrors();
     }
 

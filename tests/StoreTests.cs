@@ -220,11 +220,11 @@ public class StoreTests
         Scene.Gameplay();
         foreach (string buy in new[] { "BuySmallEnergy 4", "BuyLargeEnergy 49", "BuyMeteor 29", "BuyCleaner 29", "OnClickBuyStoreDNA 19", "OnClickBuyPoison 29", "OnClickBuyRecover 39", "BuyWindmillLevel 9" })
         {
-            string[] w = buy.Split(' ');
-            Open(int.Parse(w[1]));
-            Press(w[0]);
+            string[] parts = buy.Split(' ');
+            Open(int.Parse(parts[1]));
+            Press(parts[0]);
             Refused();
-            Assert.Equal(int.Parse(w[1]), Data.GameCoin);
+            Assert.Equal(int.Parse(parts[1]), Data.GameCoin);
         }
         Assert.Equal(0, Data.MeteorInvetory + Data.CleanerInvetory + Data.PoisonInvetory + Data.DNAStoreInvetory);
         Assert.False(Recovery.isOpened());
@@ -307,7 +307,7 @@ public class StoreTests
         foreach (TileGround tile in Tiles)
             tile._TileGroundData._Food = 0;
         Data.DNAStorage[1] = 2;
-        Data.DNAStorage[49] = 1;
+        Data.DNAStorage[EventManager.APE_ID] = 1;
 
         // Food only where the species already lives, on a ground it cannot use, above its heights.
         TileGroundData forest = Scene.Tile(9, 4)._TileGroundData, high = Tiles.First(t => t._Height >= 10)._TileGroundData;
@@ -319,9 +319,9 @@ public class StoreTests
 
         Data.GameCoin = 100;
         forest._Food = 40;
-        Recovery.IconClicked(49);
+        Recovery.IconClicked(EventManager.APE_ID);
         Yes();
-        Assert.True(Scene.Tile(9, 4).HasMonster(49));
+        Assert.True(Scene.Tile(9, 4).HasMonster(EventManager.APE_ID));
         Assert.True(Scene.Tile(9, 5).HasEffect(TileGroundEffectType.Ape));
         Assert.Equal(9, Scene.Player._EventManager.GetEventData(IslandEventType.Ape).Coordinate_x);
         Scene.Run(0.5f);

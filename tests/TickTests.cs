@@ -158,7 +158,7 @@ public class TickTests
 
         // the ape starves only when the tile's food is below its own; the creature after it still starves
         TileGround forest = Scene.Water(Scene.Tile(4, 4), 600);
-        MonsterData ape = Put(forest, 49);
+        MonsterData ape = Put(forest, EventManager.APE_ID);
         MonsterData other = Put(forest, 1);
         forest._TileGroundData._Food = 30;
         forest.MonsterUpdate();

@@ -6,7 +6,7 @@ using Xunit;
 public class TutorialCameraTests
 {
     static NewbieStepType Step { get { return Scene.Game.newbieManager.CurrentNewbieStep; } }
-    static string Cloud { get { return Scene.Ui<UICloudTalkDialog>(UITAG.CloudTalk).talkText.text; } }
+    static string CloudTalk { get { return Scene.Ui<UICloudTalkDialog>(UITAG.CloudTalk).talkText.text; } }
     static UICamera Camera { get { return Scene.Ui<UICamera>(UITAG.Camrea); } }
     static UIAlbum Album { get { return Scene.Ui<UIAlbum>(UITAG.Album); } }
     static MonsterIllustrationData Beetle { get { return Scene.Player.monsterIllustration[1]; } }
@@ -46,12 +46,12 @@ public class TutorialCameraTests
         NewbieManager newbie = Scene.Game.newbieManager;
         Assert.Null(Scene.Game.OpeningObject);
         Assert.Equal(NewbieStepType.Step1_WaitClickCloud, Step);
-        Assert.Equal(Scene.Text(5001), Cloud);
+        Assert.Equal(Scene.Text(5001), CloudTalk);
 
         Scene.Do("tap Cloud");
         Scene.Run(0.5f);
         Assert.Equal(NewbieStepType.Step2_GainEnergy, Step);
-        Assert.Equal(Scene.Text(5002), Cloud);
+        Assert.Equal(Scene.Text(5002), CloudTalk);
         Assert.Equal(50, Scene.Data.Energy);
         Rain();
         Assert.Equal(0, Scene.Tile(5, 5)._TileGroundData._Water);
@@ -61,13 +61,13 @@ public class TutorialCameraTests
             Scene.Do("tap windmill");
         Scene.Run(0.5f);
         Assert.Equal(NewbieStepType.Step3_Rain, Step);
-        Assert.Equal(Scene.Text(5003), Cloud);
+        Assert.Equal(Scene.Text(5003), CloudTalk);
 
         Scene.Do("call GroundInfo UIGroundInfoPanel.OnClickRain");
         Assert.Equal(64, Scene.Tile(5, 5)._TileGroundData._Water);
         Scene.Run(1);
         Assert.Equal(NewbieStepType.Step5_CollectAnimal, Step);
-        Assert.Equal(Scene.Text(5005), Cloud);
+        Assert.Equal(Scene.Text(5005), CloudTalk);
         Assert.Null(Scene.Data.NextMonsterData);
         Assert.Single(Scene.Tile(5, 5).GetMonsterData());
 
@@ -75,7 +75,7 @@ public class TutorialCameraTests
         Scene.Do("call Camrea UICamera.OpenUI");
         Photo();
         Assert.Equal(GameState.EGS_Gameplay, Scene.Game.CurrentGameState);
-        Assert.Equal(Scene.Text(5006), Cloud);
+        Assert.Equal(Scene.Text(5006), CloudTalk);
         Assert.Null(Scene.Game.newbieManager);
         Assert.True(newbie == null);
         Scene.Run(4.5f);

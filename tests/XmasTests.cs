@@ -27,7 +27,7 @@ public class XmasTests
         Scene.Run(0.5f);
     }
 
-    static float D(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+    static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 
     static void Give(Item item, int count)
     {
@@ -44,7 +44,7 @@ public class XmasTests
         Assert.True(Events.Santa.gameObject.activeSelf);
         Vector3 from = Events.Santa.transform.position;
         Scene.Run(1);
-        Assert.True(D(Events.Santa.transform.position, Events.EndPos) < D(from, Events.EndPos));
+        Assert.True(Distance(Events.Santa.transform.position, Events.EndPos) < Distance(from, Events.EndPos));
 
         Scene.Do("tap Santa");
         Assert.Equal(1, Xmas.GetQuantity(Item.Gift));
@@ -56,7 +56,7 @@ public class XmasTests
             last = icon.transform.position;
             Scene.Run(1f / 30f);
         }
-        Assert.True(D(last, button) < 0.1f * D(first, button));
+        Assert.True(Distance(last, button) < 0.1f * Distance(first, button));
 
         Xmas.LastGiftTime = Xmas.LastGiftTime.AddSeconds(60 - Xmas.SantaInterval);
         Scene.Run(1);
@@ -79,7 +79,7 @@ public class XmasTests
         Scene.Do("tap Tile_9_4");
         Scene.Run(0.5f);
         Assert.Equal(9004, Xmas.Snowmans[0]);
-        Assert.True(D(Events.SnowmansObject[0].transform.position, Scene.Tile(9, 4).transform.position) < 0.5f);
+        Assert.True(Distance(Events.SnowmansObject[0].transform.position, Scene.Tile(9, 4).transform.position) < 0.5f);
         Assert.All(Parts, p => Assert.Equal(0, Xmas.GetQuantity(p)));
 
         List<Vector3> tiles = Scene.Player.GetAllTileGround().Select(t => t.transform.position).ToList();
@@ -162,7 +162,7 @@ public class XmasTests
         foreach (KeyValuePair<CustomVector3, int> placed in Xmas.XmasObject)
         {
             Assert.Equal(9, placed.Value);
-            Assert.True(D(new Vector3(placed.Key.x, placed.Key.y), tile) < 0.01f && placed.Key.z == placed.Key.y);
+            Assert.True(Distance(new Vector3(placed.Key.x, placed.Key.y), tile) < 0.01f && placed.Key.z == placed.Key.y);
             Assert.Equal("XmasTree(Clone)", Events.XmasObjectsView[placed.Key].name);
         }
         Scene.NoErrors();

@@ -31,11 +31,6 @@ namespace UnityEngine
             return go.GetComponent<T>();
         }
 
-        public T[] GetComponents<T>()
-        {
-            return go.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return go.GetComponentInChildren<T>(includeInactive);
